@@ -924,7 +924,7 @@ public class Controller : MonoBehaviour
         }
     }
     /// <summary>
-    /// The rank is stored only during play. In blast royale the last live rank gets a skull and may
+    /// The rank is stored only during play. In battle royale the last live rank gets a skull and may
     /// trigger the elimination notice; that notice ignores the indicator setting.
     /// </summary>
     public void UpdateRank(int rank)
@@ -944,7 +944,7 @@ public class Controller : MonoBehaviour
                 DisableRankMarks();
             }
         }
-        if (currentGameMode == GameManager.GameMode.blastRoyale)
+        if (currentGameMode == GameManager.GameMode.battleRoyale)
         {
             if (rank == 1&&ShowIndicator())
             {

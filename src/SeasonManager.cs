@@ -137,7 +137,7 @@ public class SeasonManager
     /// </summary>
     private void WaitForUserAction(Action<UserActionOnFinish> callback)
     {
-        BasicCoroutineHandler.Instance.WaitUntil(() => GameManager.Instance.UserActionOnFinish == UserActionOnFinish.Nothing, () =>
+        BasicCoroutineHandler.Instance.WaitUntil(() => GameManager.Instance.UserActionOnFinish != UserActionOnFinish.Nothing, () =>
         {
             callback(GameManager.Instance.UserActionOnFinish);
             GameManager.Instance.SetUserActionOnFinish(UserActionOnFinish.Nothing);

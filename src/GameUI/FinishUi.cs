@@ -110,7 +110,7 @@ namespace GameUI
                         AnalyticsManager.instance.RewardedButtonShown();
                     }
                     break;
-                case GameFinishState.LevelCompleted:
+                case GameFinishState.StageCompleted:
                     nextMatchButton.gameObject.SetActive(true);
                     break;
                 case GameFinishState.SeasonCompleted:

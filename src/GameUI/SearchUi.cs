@@ -119,7 +119,7 @@ namespace GameUI
                 return;
             }
 
-            if (GameManager.Instance.gameMode == GameManager.GameMode.BattleRoyale)
+            if (GameManager.Instance.gameMode == GameManager.GameMode.battleRoyale)
             {
                 titleImage.sprite = battleRoyaleTitle;
                 // The int overload of Random.Range excludes the upper bound, so any tip from 0 to

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// The typed commands, one a line (see ../shared/JOBS.md). Run returns what to print; an unknown
+/// command or name gives an error line and the loop goes on.
+/// </summary>
+public class Commands
+{
+    private readonly Scene scene;
+
+    public bool Quit { get; private set; }
+
+    public Commands(Scene scene)
+    {
+        this.scene = scene;
+    }
+
+    public string Run(string line)
+    {
+        var words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#"))
+        {
+            return "";
+        }
+        var rest = line.Trim().Substring(words[0].Length).Trim();
+        try
+        {
+            switch (words[0])
+            {
+                case "click" when words.Length >= 2:
+                    return UiDriver.Click(rest) ?? "clicked " + rest;
+                case "type" when words.Length >= 2:
+                    var text = rest.Substring(words[1].Length).Trim();
+                    return UiDriver.Type(words[1], text) ?? $"typed \"{text}\" into {words[1]}";
+                case "toggle" when words.Length == 3 && (words[2] == "on" || words[2] == "off"):
+                    return UiDriver.Toggle(words[1], words[2] == "on") ?? $"{words[1]} {words[2]}";
+                case "slide" when words.Length == 3:
+                    return UiDriver.Slide(words[1], Number(words[2])) ?? $"{words[1]} = {words[2]}";
+                case "tap" when words.Length == 1:
+                    EngineLoop.Tap();
+                    EngineLoop.Frame();
+                    return "tapped";
+                case "wait" when words.Length == 2:
+                    EngineLoop.Run(Number(words[1]));
+                    return $"waited {words[1]} s (time {Time.time.ToString("0.00", CultureInfo.InvariantCulture)})";
+                case "screen" when words.Length == 1:
+                    return UiDriver.Screen() + Racers();
+                case "menu" when words.Length >= 3:
+                    return Menu(words[1], rest.Substring(words[1].Length).Trim());
+                case "quit" when words.Length == 1:
+                    Quit = true;
+                    return "bye";
+                default:
+                    return "error: unknown command: " + line.Trim();
+            }
+        }
+        catch (Exception e)
+        {
+            if (e is TargetInvocationException && e.InnerException != null)
+            {
+                e = e.InnerException;
+            }
+            return $"error: {e.GetType().Name}: {e.Message}";
+        }
+    }
+
+    private static float Number(string text)
+    {
+        return float.Parse(text, CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// Runs a [ContextMenu] item of any component of a live object, as the editor does, or, for the
+    /// level tools that have none, a public parameterless method of that name.
+    /// </summary>
+    private static string Menu(string objectName, string item)
+    {
+        bool found = false;
+        foreach (var component in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        {
+            if (component.gameObject.name != objectName)
+            {
+                continue;
+            }
+            found = true;
+            var method = component.GetType()
+                .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .FirstOrDefault(m => m.GetParameters().Length == 0
+                    && (m.GetCustomAttribute<ContextMenu>()?.menuItem == item || m.IsPublic && m.Name == item));
+            if (method != null)
+            {
+                method.Invoke(component, null);
+                return $"ran {component.GetType().Name}.{method.Name} on {objectName}";
+            }
+        }
+        return found ? $"error: {objectName} has no menu item {item}" : $"error: no live object named {objectName}";
+    }
+
+    /// <summary>
+    /// The racers taking part: name, position, state, lap, rank and the marks over the runner.
+    /// </summary>
+    private string Racers()
+    {
+        var text = new StringBuilder();
+        foreach (var racer in scene.Players.Where(p => p.PlayerIsActive()))
+        {
+            var p = racer.transform.position;
+            text.Append($"racer {racer.GetPlayerName()}: pos ({F(p.x)}, {F(p.y)}) state {racer.GetState()} lap {racer.GetLapCount()} rank {racer.GetPlayerRank()}");
+            // The active character carries the marks; a racer whose character is hidden is eliminated.
+            var character = ((List<CharacterBase>)Ser.Get(racer, "characters")).FirstOrDefault(c => c.gameObject.activeSelf);
+            if (character == null)
+            {
+                text.AppendLine(" eliminated");
+                continue;
+            }
+            var marks = new List<string>();
+            if (((GameObject)Ser.Get(character, "crown")).activeSelf)
+            {
+                marks.Add("crown");
+            }
+            if (((GameObject)Ser.Get(character, "skull")).activeSelf)
+            {
+                marks.Add("skull");
+            }
+            var rank = (TextMeshPro)Ser.Get(character, "rankField");
+            if (rank.gameObject.activeSelf)
+            {
+                marks.Add("rank label " + rank.text);
+            }
+            text.AppendLine(" marks " + (marks.Count > 0 ? string.Join(" ", marks) : "none"));
+        }
+        return text.ToString();
+    }
+
+    private static string F(float value)
+    {
+        return value.ToString("0.0", CultureInfo.InvariantCulture);
+    }
+}

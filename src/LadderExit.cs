@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members: a runner on a ladder leaves it when it touches this trigger.
+/// </summary>
+public class LadderExit : MonoBehaviour
+{
+
+}

@@ -1,0 +1,12 @@
+public enum PlayerState
+{
+    OnGround,
+    OnAir,
+    OnZipline,
+    OnLadder,
+    OnPole,
+    OnRope,
+    OnSwing,
+    ClimbingUp,
+    ClimbingDown
+}

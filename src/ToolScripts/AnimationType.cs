@@ -1,0 +1,7 @@
+namespace ToolScripts
+{
+    public enum AnimationType
+    {
+        Scale
+    }
+}

@@ -1,0 +1,145 @@
+// A plain stand-in of the engine's UI controls (Selectable, Button, Toggle, Slider), written for this project; it is not the engine.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable { get; set; } = true;
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable)
+            {
+                onClick.Invoke();
+            }
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        private bool m_IsOn;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        /// <summary>
+        /// Setting it raises onValueChanged only when the value changes.
+        /// </summary>
+        public bool isOn
+        {
+            get => m_IsOn;
+            set => Set(value, true);
+        }
+
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            Set(value, false);
+        }
+
+        /// <summary>
+        /// A click flips the toggle.
+        /// </summary>
+        public void OnPointerClick(PointerEventData eventData)
+        {
+            if (isActiveAndEnabled && interactable)
+            {
+                isOn = !isOn;
+            }
+        }
+
+        private void Set(bool value, bool notify)
+        {
+            if (m_IsOn == value)
+            {
+                return;
+            }
+            m_IsOn = value;
+            if (notify)
+            {
+                onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        private float m_MinValue;
+        private float m_MaxValue = 1f;
+        private float m_Value;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        /// <summary>
+        /// Changing a bound clamps the value again (raising onValueChanged if it moves).
+        /// </summary>
+        public float minValue
+        {
+            get => m_MinValue;
+            set
+            {
+                m_MinValue = value;
+                Set(m_Value, true);
+            }
+        }
+
+        public float maxValue
+        {
+            get => m_MaxValue;
+            set
+            {
+                m_MaxValue = value;
+                Set(m_Value, true);
+            }
+        }
+
+        /// <summary>
+        /// Clamped to minValue..maxValue; raises onValueChanged only when the value changes.
+        /// </summary>
+        public float value
+        {
+            get => m_Value;
+            set => Set(value, true);
+        }
+
+        public void SetValueWithoutNotify(float input)
+        {
+            Set(input, false);
+        }
+
+        private void Set(float input, bool notify)
+        {
+            var clamped = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_Value == clamped)
+            {
+                return;
+            }
+            m_Value = clamped;
+            if (notify)
+            {
+                onValueChanged.Invoke(clamped);
+            }
+        }
+    }
+}

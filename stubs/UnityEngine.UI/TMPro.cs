@@ -1,0 +1,73 @@
+// A plain stand-in of the engine's TextMeshPro texts and input field, written for this project; it is not the engine.
+using System;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TMP_Text : MaskableGraphic
+    {
+        public string text { get; set; } = "";
+        public float fontSize { get; set; } = 36f;
+    }
+
+    /// <summary>
+    /// Screen UI text (listed by UiDriver.Screen).
+    /// </summary>
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+
+    /// <summary>
+    /// World-space text (runner names, rank labels); the host prints it with the racers.
+    /// </summary>
+    public class TextMeshPro : TMP_Text
+    {
+    }
+
+    public class TMP_InputField : Selectable
+    {
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        private string m_Text = "";
+
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+
+        /// <summary>
+        /// Setting it raises onValueChanged when the text changes (not onEndEdit).
+        /// </summary>
+        public string text
+        {
+            get => m_Text;
+            set => SetText(value, true);
+        }
+
+        public void SetTextWithoutNotify(string input)
+        {
+            SetText(input, false);
+        }
+
+        private void SetText(string input, bool notify)
+        {
+            input = input ?? "";
+            if (m_Text == input)
+            {
+                return;
+            }
+            m_Text = input;
+            if (notify)
+            {
+                onValueChanged.Invoke(input);
+            }
+        }
+    }
+}
