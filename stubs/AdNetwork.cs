@@ -60,20 +60,6 @@ public class RewardedAd
         Shown?.Invoke();
     }
 
-    /// <summary>
-    /// The viewer clicks the ad while it shows. Nothing in the game calls this; it is the hook a
-    /// click would come through.
-    /// </summary>
-    public void Click()
-    {
-        if (_state != State.Showing)
-        {
-            return;
-        }
-        Debug.Log("ad network: rewarded ad clicked");
-        Clicked?.Invoke();
-    }
-
     public void Tick(float deltaTime)
     {
         if (_state == State.Loading)

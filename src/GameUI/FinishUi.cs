@@ -67,9 +67,9 @@ namespace GameUI
             nextMatchButton.gameObject.SetActive(false);
             triangle.gameObject.SetActive(false);
             
-            // The callback runs once FillAnimRunning is true, that is, once the progress bar fill
-            // animation has started.
-            BasicCoroutineHandler.Instance.WaitUntil(() => progressBarScript.FillAnimRunning, () =>
+            // After a win the callback runs once the progress bar fill animation has started; after
+            // a loss, once the season manager has marked the game failed.
+            BasicCoroutineHandler.Instance.WaitUntil(() => progressBarScript.FillAnimRunning || rank != 1 && SeasonManager.Instance.GameFinishState == GameFinishState.Failed, () =>
             {
                 // On a failed run where the video retry would apply but no rewarded ad is ready,
                 // no retry button or triangle is shown. Only return to main menu is left.

@@ -5,7 +5,6 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
 
         /// <summary>
         /// The RectTransform of the object (a UI object is created with one).
@@ -22,18 +21,12 @@ namespace UnityEngine.UI
         public enum Type
         {
             Simple,
-            Sliced,
-            Tiled,
             Filled
         }
 
         public enum FillMethod
         {
-            Horizontal,
-            Vertical,
-            Radial90,
-            Radial180,
-            Radial360
+            Horizontal
         }
 
         private float m_FillAmount = 1f;
@@ -42,7 +35,6 @@ namespace UnityEngine.UI
         public Type type { get; set; } = Type.Simple;
         public FillMethod fillMethod { get; set; } = FillMethod.Horizontal;
         public int fillOrigin { get; set; }
-        public bool preserveAspect { get; set; }
 
         /// <summary>
         /// Only matters (and is only printed) for a Filled image.

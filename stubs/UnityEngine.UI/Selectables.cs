@@ -48,11 +48,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
-        }
-
         /// <summary>
         /// A click flips the toggle.
         /// </summary>
@@ -121,11 +116,6 @@ namespace UnityEngine.UI
         {
             get => m_Value;
             set => Set(value, true);
-        }
-
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         private void Set(float input, bool notify)

@@ -8,7 +8,6 @@ namespace TMPro
     public class TMP_Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public float fontSize { get; set; } = 36f;
     }
 
     /// <summary>
@@ -49,11 +48,6 @@ namespace TMPro
         {
             get => m_Text;
             set => SetText(value, true);
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         private void SetText(string input, bool notify)

@@ -45,46 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => _keys.Length;
-
-        public Keyframe this[int index] => _keys[index];
-
-        // Adds a key with tangents following its neighbours; returns its index, or -1 when a key
-        // already sits at that time.
-        public int AddKey(float time, float value)
-        {
-            int index = 0;
-            while (index < _keys.Length && _keys[index].time < time)
-            {
-                index++;
-            }
-            if (index < _keys.Length && _keys[index].time == time)
-            {
-                return -1;
-            }
-            float tangent = 0f;
-            bool hasPrev = index > 0;
-            bool hasNext = index < _keys.Length;
-            if (hasPrev && hasNext)
-            {
-                tangent = (_keys[index].value - _keys[index - 1].value) / (_keys[index].time - _keys[index - 1].time);
-            }
-            else if (hasPrev)
-            {
-                tangent = (value - _keys[index - 1].value) / (time - _keys[index - 1].time);
-            }
-            else if (hasNext)
-            {
-                tangent = (_keys[index].value - value) / (_keys[index].time - time);
-            }
-            var list = new Keyframe[_keys.Length + 1];
-            Array.Copy(_keys, 0, list, 0, index);
-            list[index] = new Keyframe(time, value, tangent, tangent);
-            Array.Copy(_keys, index, list, index + 1, _keys.Length - index);
-            _keys = list;
-            return index;
-        }
-
         // Cubic Hermite between neighbouring keys; outside the keys the end values hold.
         public float Evaluate(float time)
         {
@@ -132,20 +92,6 @@ namespace UnityEngine
             }
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value, 0f, 0f), new Keyframe(timeEnd, value, 0f, 0f));
         }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         public const float FrameStep = 0.02f;
         internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
-        internal static readonly List<(float time, Object obj)> delayedDestroy = new List<(float, Object)>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static bool loading;
         private static bool tapPending;
@@ -130,11 +129,6 @@ namespace UnityEngine
             Console.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
-        internal static bool Has(Type type, string message)
-        {
-            return Find(type, message) != null;
-        }
-
         private static IEnumerable<Behaviour> Live()
         {
             return behaviours.ToList().Where(b => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy);
@@ -178,11 +172,6 @@ namespace UnityEngine
             }
             Coroutines.Resume(Coroutines.Phase.EndOfFrame);
             Input.mouseDown = false;
-            foreach (var (time, obj) in delayedDestroy.Where(d => d.time <= Time.time).ToList())
-            {
-                delayedDestroy.Remove((time, obj));
-                pendingDestroy.Add(obj);
-            }
             var doomed = pendingDestroy.ToList();
             pendingDestroy.Clear();
             foreach (var obj in doomed) DestroyNow(obj);
@@ -242,7 +231,6 @@ namespace UnityEngine
             GameObject.all.Clear();
             behaviours.Clear();
             pendingDestroy.Clear();
-            delayedDestroy.Clear();
             Coroutines.Clear();
             Physics.Clear();
             Errors.Clear();
@@ -260,11 +248,6 @@ namespace UnityEngine
         internal static bool inFixedStep;
         public static float deltaTime => EngineLoop.FrameStep;
         public static float fixedDeltaTime = EngineLoop.FrameStep;
-        public static float fixedTime => time;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float unscaledTime => time;
-        public static float timeSinceLevelLoad => time;
-        public static float timeScale = 1;
     }
 
     public static class Input
@@ -273,16 +256,6 @@ namespace UnityEngine
         public static Vector3 mousePosition => new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 
         public static bool GetMouseButtonDown(int button)
-        {
-            return button == 0 && mouseDown;
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && mouseDown;
-        }
-
-        public static bool GetMouseButtonUp(int button)
         {
             return button == 0 && mouseDown;
         }
@@ -312,10 +285,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -341,18 +310,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting => predicate();
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -424,9 +381,6 @@ namespace UnityEngine
                     case WaitForEndOfFrame _:
                         Wait(c, y, Phase.EndOfFrame, Time.frameCount);
                         return;
-                    case WaitForFixedUpdate _:
-                        Wait(c, y, Phase.FixedUpdate, Time.frameCount + 1);
-                        return;
                     case Coroutine other:
                         if (other.done) continue;
                         Wait(c, other, Phase.Update, Time.frameCount);
@@ -468,11 +422,6 @@ namespace UnityEngine
                 if (c.waitingOn is Coroutine other && !other.done) continue;
                 Step(c);
             }
-        }
-
-        internal static void Stop(Coroutine c)
-        {
-            if (c != null) Finish(c);
         }
 
         internal static void StopAll(MonoBehaviour owner)

@@ -63,11 +63,6 @@ namespace UnityEngine
             File.WriteAllLines(filePath, Values.Select(kv => kv.Value.type + "\t" + Escape(kv.Key) + "\t" + Escape(kv.Value.value)));
         }
 
-        public static void Reload()
-        {
-            values = null;
-        }
-
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Values.TryGetValue(key, out var v) && v.type == 'i' ? int.Parse(v.value, CultureInfo.InvariantCulture) : defaultValue;
@@ -78,16 +73,6 @@ namespace UnityEngine
             Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
         }
 
-        public static float GetFloat(string key, float defaultValue = 0)
-        {
-            return Values.TryGetValue(key, out var v) && v.type == 'f' ? float.Parse(v.value, CultureInfo.InvariantCulture) : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out var v) && v.type == 's' ? v.value : defaultValue;
@@ -96,23 +81,6 @@ namespace UnityEngine
         public static void SetString(string key, string value)
         {
             Set(key, 's', value ?? "");
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
     }
 
@@ -132,29 +100,20 @@ namespace UnityEngine
         {
             Console.WriteLine("Error: " + message);
         }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default)
-        {
-        }
     }
 
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxEditor, WindowsPlayer, LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { Android, IPhonePlayer }
 
     public static class Application
     {
         /// <summary>The stand-in plays a phone.</summary>
         public static RuntimePlatform platform = RuntimePlatform.Android;
-        public static bool isPlaying = true;
         public static string LastOpenedUrl;
 
         public static void OpenURL(string url)
         {
             LastOpenedUrl = url;
             Console.WriteLine("open url: " + url);
-        }
-
-        public static void Quit()
-        {
         }
     }
 
@@ -166,10 +125,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D()
-        {
-        }
-
         public Texture2D(int width, int height)
         {
             this.width = width;
@@ -188,47 +143,15 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name)
-        {
-            return new Shader { name = name };
-        }
-    }
-
     public class Material : Object
     {
-        public Shader shader;
         public Color color = Color.white;
         public Texture mainTexture;
         private Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
-        public Material()
-        {
-        }
-
-        public Material(Shader shader)
-        {
-            this.shader = shader;
-        }
-
-        public Material(Material source)
-        {
-            name = source.name;
-            shader = source.shader;
-            color = source.color;
-            mainTexture = source.mainTexture;
-            colors = new Dictionary<string, Color>(source.colors);
-        }
-
         public void SetColor(string property, Color value)
         {
             colors[property] = value;
-        }
-
-        public Color GetColor(string property)
-        {
-            return colors.TryGetValue(property, out var c) ? c : Color.black;
         }
     }
 
@@ -255,11 +178,6 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
-    }
-
-    public class MeshFilter : Component
-    {
     }
 
     public class ParticleSystem : Component
@@ -270,26 +188,17 @@ namespace UnityEngine
         {
             isPlaying = true;
         }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
     }
 
-    public enum LightShadows { None, Hard, Soft }
+    public enum LightShadows { None, Soft }
 
     public class Light : Behaviour
     {
         public LightShadows shadows = LightShadows.Soft;
-        public Color color = Color.white;
-        public float intensity = 1;
     }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
-
         /// <summary>The first enabled, active camera tagged MainCamera.</summary>
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
     }
@@ -300,7 +209,6 @@ namespace UnityEngine
         private Dictionary<string, object> parameters = new Dictionary<string, object>();
         public string CurrentState { get; private set; } = "";
         public string LastTrigger { get; private set; } = "";
-        public float speed = 1;
 
         public void SetBool(string name, bool value)
         {
@@ -317,30 +225,15 @@ namespace UnityEngine
             parameters[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        }
-
         public void SetInteger(string name, int value)
         {
             parameters[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         }
 
         public void SetTrigger(string name)
         {
             parameters[name] = true;
             LastTrigger = name;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            parameters.Remove(name);
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0)
@@ -358,10 +251,6 @@ namespace UnityEngine
         }
 
         public static void DrawLine(Vector3 from, Vector3 to)
-        {
-        }
-
-        public static void DrawWireCube(Vector3 center, Vector3 size)
         {
         }
     }
@@ -393,14 +282,6 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip)
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
         public RangeAttribute(float min, float max)
@@ -427,25 +308,6 @@ namespace UnityEngine
         public string menuName;
         public int order;
     }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public RequireComponent(Type type)
-        {
-        }
-    }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
-        }
-    }
 }
 
 namespace UnityEngine.AI
@@ -461,7 +323,6 @@ namespace UnityEngine.AI
         public NavMeshPath path = new NavMeshPath();
         public bool pathPending;
         public bool hasPath;
-        public float speed = 3.5f;
 
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
 

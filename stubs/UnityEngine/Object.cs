@@ -71,51 +71,10 @@ namespace UnityEngine
             return (T)Cloner.Instantiate(original, null, false);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = (T)Cloner.Instantiate(original, null, false);
-            var t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return copy;
-        }
-
         /// <summary>Destroys at the end of the frame, as the engine does.</summary>
         public static void Destroy(Object obj)
         {
             if (!IsNull(obj)) EngineLoop.pendingDestroy.Add(obj);
-        }
-
-        public static void Destroy(Object obj, float delay)
-        {
-            if (delay <= 0)
-            {
-                Destroy(obj);
-                return;
-            }
-            EngineLoop.delayedDestroy.Add((Time.time + delay, obj));
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            EngineLoop.DestroyNow(obj);
-        }
-
-        public static void DontDestroyOnLoad(Object obj)
-        {
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -147,10 +106,6 @@ namespace UnityEngine
         private bool _activeSelf = true;
         public int layer;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, new Type[0])
         {
@@ -192,11 +147,6 @@ namespace UnityEngine
             EngineLoop.HierarchyActiveChanged(this, before);
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));
@@ -229,11 +179,6 @@ namespace UnityEngine
                 if (c is T t && !c.destroyed) return t;
             }
             return default;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         }
 
         public T[] GetComponents<T>()
@@ -272,21 +217,6 @@ namespace UnityEngine
             }
             return default;
         }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            var found = new List<T>();
-            for (var t = _transform; t != null; t = t.parent)
-            {
-                found.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return found.ToArray();
-        }
-
-        public static GameObject Find(string name)
-        {
-            return all.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.name == name);
-        }
     }
 
     public class Component : Object
@@ -294,12 +224,6 @@ namespace UnityEngine
         [NonSerialized] public GameObject gameObject;
 
         public Transform transform => gameObject.transform;
-
-        public string tag
-        {
-            get => gameObject.tag;
-            set => gameObject.tag = value;
-        }
 
         public bool CompareTag(string value)
         {
@@ -309,11 +233,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -334,11 +253,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return gameObject.GetComponentInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return gameObject.GetComponentsInParent<T>();
         }
     }
 
@@ -374,25 +288,9 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            Coroutines.Stop(routine);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time));
-        }
-
-        private IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            EngineLoop.Send(this, methodName);
         }
 
         public static void print(object message)

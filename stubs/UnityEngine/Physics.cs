@@ -10,17 +10,15 @@ namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
+    public enum CollisionDetectionMode { Discrete, Continuous }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8
     }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { UseGlobal, Collide }
 
     public struct Bounds
     {
@@ -33,7 +31,6 @@ namespace UnityEngine
             extents = size * 0.5f;
         }
 
-        public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
 
@@ -62,25 +59,13 @@ namespace UnityEngine
         {
             return new LayerMask { value = value };
         }
-
-        public static int NameToLayer(string name)
-        {
-            return name == "Ground" ? 8 : name == "Default" ? 0 : -1;
-        }
-
-        public static int GetMask(params string[] names)
-        {
-            return names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
-        }
     }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
@@ -91,11 +76,6 @@ namespace UnityEngine
         {
             get => transform.position;
             set => transform.position = value;
-        }
-
-        public void MovePosition(Vector3 p)
-        {
-            transform.position = p;
         }
 
         public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
@@ -170,18 +150,6 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center;
-        public float radius = 0.5f;
-        internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalSize => Vector3.one * radius * 2;
-    }
-
-    public class MeshCollider : BoxCollider
-    {
-    }
-
     public class Joint : Component
     {
         public Rigidbody connectedBody;
@@ -198,29 +166,12 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Collider collider;
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin;
-        public Vector3 direction;
-
-        public Ray(Vector3 origin, Vector3 direction)
-        {
-            this.origin = origin;
-            this.direction = direction.normalized;
-        }
     }
 
     public class Collision
     {
         public Collider collider;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Vector3 relativeVelocity;
     }
 
     public static class Physics
@@ -228,7 +179,6 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         public static bool autoSimulation = true;
         public static bool queriesHitTriggers = true;
-        public const int DefaultRaycastLayers = ~(1 << 2);
         private static readonly List<Collider> colliders = new List<Collider>();
         private static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         private static readonly List<Joint> joints = new List<Joint>();
@@ -410,34 +360,9 @@ namespace UnityEngine
             }
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            return Raycast(origin, direction, out _, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance)
-        {
-            return Raycast(origin, direction, out _, maxDistance, DefaultRaycastLayers);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
             return Raycast(origin, direction, out _, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit)
-        {
-            return Raycast(origin, direction, out hit, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
-        {
-            return Raycast(origin, direction, out hit, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask)
-        {
-            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
         }
 
         /// <summary>The nearest collider box the ray enters within maxDistance (a box holding the origin is not hit).</summary>

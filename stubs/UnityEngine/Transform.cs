@@ -35,7 +35,6 @@ namespace UnityEngine
             set => SetParent(value, true);
         }
 
-        public Transform root => _parent == null ? this : _parent.root;
         public int childCount => children.Count;
 
         public Transform GetChild(int index)
@@ -114,12 +113,6 @@ namespace UnityEngine
             set => rotation = Quaternion.FromToRotation(Vector3.right, value);
         }
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, point);
@@ -131,21 +124,6 @@ namespace UnityEngine
             Vector3 local = _parent == null ? point : _parent.InverseTransformPoint(point);
             Vector3 p = Quaternion.Inverse(localRotation) * (local - localPosition);
             return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
         }
 
         public Transform Find(string path)
@@ -161,36 +139,12 @@ namespace UnityEngine
 
         private List<Transform> Siblings => _parent != null ? _parent.children : null;
 
-        public int GetSiblingIndex()
-        {
-            return Siblings?.IndexOf(this) ?? 0;
-        }
-
         public void SetSiblingIndex(int index)
         {
             var list = Siblings;
             if (list == null) return;
             list.Remove(this);
             list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t._parent)
-            {
-                if (t == other) return true;
-            }
-            return false;
         }
 
         public IEnumerator GetEnumerator()
@@ -204,10 +158,6 @@ namespace UnityEngine
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 anchoredPosition;
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 
         public Vector2 offsetMin
         {
