@@ -290,11 +290,9 @@ public static class SceneBuilder
         s.Canvas = Obj("Canvas");
         s.Canvas.AddComponent<Canvas>();
         var canvas = s.Canvas.transform;
-        var ui = s.Ui = s.Canvas.AddComponent<UiManagerNew>();
-        ui.searchPlatform = s.LobbyPlatform;
 
         // Main menu, with the store inside it.
-        var menu = ui.mainMenuUi = Panel<MainMenuUi>("MainMenu", canvas);
+        var menu = Panel<MainMenuUi>("MainMenu", canvas);
         menu.progressBarScript = ProgressBar("SeasonProgressBar", menu.transform);
         menu.goldText = Label("MenuGoldText", menu.transform, "0");
         menu.bonusLevelTitle = Label("BonusLevelTitle", menu.transform, "Bonus Level").gameObject;
@@ -312,7 +310,7 @@ public static class SceneBuilder
         menu.closeStoreButton = Btn("CloseStoreButton", menu.storePanel.transform, "Close");
         s.Store = BuildStore(menu.storePanel, s);
 
-        var search = ui.searchUi = Panel<SearchUi>("Search", canvas);
+        var search = Panel<SearchUi>("Search", canvas);
         search.titleImage = Ui<Image>("TitleImage", search.transform);
         search.classicModeTitle = Spr("Title_Classic");
         search.battleRoyaleTitle = Spr("Title_BattleRoyale");
@@ -321,7 +319,7 @@ public static class SceneBuilder
         Size(search.loadingBar, 500, 30);
         search.players = searchSlots;
 
-        var play = ui.gamePlayUi = Panel<GamePlayUi>("GamePlay", canvas);
+        var play = Panel<GamePlayUi>("GamePlay", canvas);
         play.lapGo = Ui("LapPanel", play.transform);
         play.lapText = Label("LapText", play.lapGo.transform, "");
         play.eliminateGo = Ui("EliminatePanel", play.transform);
@@ -350,7 +348,7 @@ public static class SceneBuilder
             s.Ranking.rankItems.Add(row);
         }
 
-        var finish = ui.finishUi = Panel<FinishUi>("Finish", canvas);
+        var finish = Panel<FinishUi>("Finish", canvas);
         finish.progressBarScript = ProgressBar("FinishProgressBar", finish.transform);
         var board = Ui<VerticalLayoutGroup>("Leaderboard", finish.transform);
         board.padding = new RectOffset(0, 0, 10, 0);
@@ -378,18 +376,18 @@ public static class SceneBuilder
         finish.nextMatchButton = Btn("NextMatchButton", finish.transform, "Next Match");
         finish.triangle = Ui<Image>("Triangle", finish.transform).rectTransform;
 
-        ui.bonusLoadingUi = Panel<BonusLoadingUi>("BonusLoading", canvas);
-        Label("BonusLoadingText", ui.bonusLoadingUi.transform, "Bonus Level");
-        ui.bonusLoadingUi.gameObject.SetActive(false);
-        ui.bonusFinishUi = Ui<BonusFinishUi>("BonusFinish", canvas);
-        Ser.Set(ui.bonusFinishUi,
-            ("coinText", Label("BonusCoinText", ui.bonusFinishUi.transform, "0")),
-            ("menuButton", Btn("BonusMenuButton", ui.bonusFinishUi.transform, "Main Menu")));
-        ui.bonusFinishUi.gameObject.SetActive(false);
+        var bonusLoading = Panel<BonusLoadingUi>("BonusLoading", canvas);
+        Label("BonusLoadingText", bonusLoading.transform, "Bonus Level");
+        bonusLoading.gameObject.SetActive(false);
+        var bonusFinish = Ui<BonusFinishUi>("BonusFinish", canvas);
+        Ser.Set(bonusFinish,
+            ("coinText", Label("BonusCoinText", bonusFinish.transform, "0")),
+            ("menuButton", Btn("BonusMenuButton", bonusFinish.transform, "Main Menu")));
+        bonusFinish.gameObject.SetActive(false);
 
-        var rateUs = s.RateUsPanel = ui.rateusPanel = Ui("RateUsPanel", canvas);
+        var rateUs = s.RateUsPanel = Ui("RateUsPanel", canvas);
         Label("RateUsText", rateUs.transform, "Enjoying the game? Rate us!");
-        Btn("RateUsButton", rateUs.transform, "Rate").onClick.AddListener(ui.GoToStorePage);
+        Btn("RateUsButton", rateUs.transform, "Rate").onClick.AddListener(() => s.Ui.GoToStorePage());
         Btn("RateUsCloseButton", rateUs.transform, "Later").onClick.AddListener(() => rateUs.SetActive(false));
         rateUs.SetActive(false);
 
@@ -419,6 +417,18 @@ public static class SceneBuilder
         Btn("SettingsCloseButton", p, "Close").onClick.AddListener(() => panel.SetActive(false));
         settingsButton.onClick.AddListener(() => panel.SetActive(true));
         panel.SetActive(false);
+
+        // Added last, so its Start (which shows the menu and may hide the stage bar for a bonus)
+        // runs after the panels' own Start.
+        var ui = s.Ui = s.Canvas.AddComponent<UiManagerNew>();
+        ui.searchPlatform = s.LobbyPlatform;
+        ui.mainMenuUi = menu;
+        ui.searchUi = search;
+        ui.gamePlayUi = play;
+        ui.finishUi = finish;
+        ui.bonusLoadingUi = bonusLoading;
+        ui.bonusFinishUi = bonusFinish;
+        ui.rateusPanel = rateUs;
     }
 
     private static StoreManager BuildStore(GameObject storePanel, Scene s)

@@ -60,6 +60,19 @@ public class RewardedAd
         Shown?.Invoke();
     }
 
+    /// <summary>
+    /// The viewer clicks the ad while it shows: the hook a click comes through.
+    /// </summary>
+    public void Click()
+    {
+        if (_state != State.Showing)
+        {
+            return;
+        }
+        Debug.Log("ad network: rewarded ad clicked");
+        Clicked?.Invoke();
+    }
+
     public void Tick(float deltaTime)
     {
         if (_state == State.Loading)

@@ -69,7 +69,6 @@ namespace UnityEngine
             if (loading || now == wasActive) return;
             foreach (var obj in Subtree(go))
             {
-                if (!obj.activeSelf) continue;
                 if (now)
                 {
                     WakeObject(obj);

@@ -225,6 +225,11 @@ namespace UnityEngine
             parameters[name] = value;
         }
 
+        public float GetFloat(string name)
+        {
+            return parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
+        }
+
         public void SetInteger(string name, int value)
         {
             parameters[name] = value;
