@@ -641,7 +641,7 @@ public static class SceneBuilder
                 rope.exitDirection = Vector3.right;
                 Ser.Set(rope, "exitForce", new Vector3(8, 6, 0));
                 Ser.Set(spawn, ("ropeFinishPosition", Obj("RopeFinish", spawn.transform, new Vector3(0, 1, 0)).transform), ("ropePrefab", ropePrefab));
-                Zone<RopeExit>("RopeExit", x + 6.5f, 4, 2, 8);
+                Zone<RopeExit>("RopeExit", x + 6f, 4, 2, 8);
                 return 14;
             },
             ["Swing"] = x =>

@@ -57,7 +57,8 @@ public class StateManager : MonoBehaviour
     {
         // CheckFirstTouch only acts while the state is still OnAir, so it runs before the change.
         control.CheckFirstTouch();
-        control.SetDoubleJumpState(false);
+        // The double jump comes back, except while an area force keeps it spent.
+        control.SetDoubleJumpState(control.IsAreaForceApplyed());
         control.SetAnimBool("isJumped", false);
         control.SetAnimBool("OnWall", false);
         control.SetAnimBool("OnGround", true);
