@@ -141,6 +141,7 @@ public class Commands
 
     private static string F(float value)
     {
-        return value.ToString("0.0", CultureInfo.InvariantCulture);
+        // Rounded first, so a value just under zero does not print as -0.0.
+        return (MathF.Round(value * 10) / 10 + 0f).ToString("0.0", CultureInfo.InvariantCulture);
     }
 }
