@@ -51,7 +51,7 @@ public class Commands
                     EngineLoop.Run(Number(words[1]));
                     return $"waited {words[1]} s (time {Time.time.ToString("0.00", CultureInfo.InvariantCulture)})";
                 case "screen" when words.Length == 1:
-                    return UiDriver.Screen() + Racers();
+                    return UiDriver.Screen() + Lobby() + Racers();
                 case "menu" when words.Length >= 3:
                     return Menu(words[1], rest.Substring(words[1].Length).Trim());
                 case "quit" when words.Length == 1:
@@ -101,6 +101,20 @@ public class Commands
             }
         }
         return found ? $"error: {objectName} has no menu item {item}" : $"error: no live object named {objectName}";
+    }
+
+    /// <summary>
+    /// The lobby platform, while it shows: the names over the slots and the loading bar's width.
+    /// </summary>
+    private string Lobby()
+    {
+        if (!scene.LobbyPlatform.activeInHierarchy)
+        {
+            return "";
+        }
+        var names = scene.LobbyPlatform.GetComponentsInChildren<GameUI.SearchingPlayer>().Select(slot => slot.playerName.text);
+        var bar = scene.Ui.searchUi.loadingBar.rectTransform.sizeDelta.x;
+        return $"lobby: {string.Join(", ", names.Select(n => n.Length > 0 ? n : "..."))}; loading bar {F(bar)}\n";
     }
 
     /// <summary>
