@@ -45,7 +45,7 @@ namespace UnityEngine.UI
         public bool isOn
         {
             get => m_IsOn;
-            set => Set(value, true);
+            set => Set(value);
         }
 
         /// <summary>
@@ -59,17 +59,14 @@ namespace UnityEngine.UI
             }
         }
 
-        private void Set(bool value, bool notify)
+        private void Set(bool value)
         {
             if (m_IsOn == value)
             {
                 return;
             }
             m_IsOn = value;
-            if (notify)
-            {
-                onValueChanged.Invoke(value);
-            }
+            onValueChanged.Invoke(value);
         }
     }
 
@@ -95,7 +92,7 @@ namespace UnityEngine.UI
             set
             {
                 m_MinValue = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -105,7 +102,7 @@ namespace UnityEngine.UI
             set
             {
                 m_MaxValue = value;
-                Set(m_Value, true);
+                Set(m_Value);
             }
         }
 
@@ -115,10 +112,10 @@ namespace UnityEngine.UI
         public float value
         {
             get => m_Value;
-            set => Set(value, true);
+            set => Set(value);
         }
 
-        private void Set(float input, bool notify)
+        private void Set(float input)
         {
             var clamped = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_Value == clamped)
@@ -126,10 +123,7 @@ namespace UnityEngine.UI
                 return;
             }
             m_Value = clamped;
-            if (notify)
-            {
-                onValueChanged.Invoke(clamped);
-            }
+            onValueChanged.Invoke(clamped);
         }
     }
 }

@@ -47,10 +47,10 @@ namespace TMPro
         public string text
         {
             get => m_Text;
-            set => SetText(value, true);
+            set => SetText(value);
         }
 
-        private void SetText(string input, bool notify)
+        private void SetText(string input)
         {
             input = input ?? "";
             if (m_Text == input)
@@ -58,10 +58,7 @@ namespace TMPro
                 return;
             }
             m_Text = input;
-            if (notify)
-            {
-                onValueChanged.Invoke(input);
-            }
+            onValueChanged.Invoke(input);
         }
     }
 }

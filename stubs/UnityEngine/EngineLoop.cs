@@ -158,7 +158,6 @@ namespace UnityEngine
             }
             if (Physics.autoSimulation) Physics.Simulate(Time.fixedDeltaTime);
             Time.inFixedStep = false;
-            Coroutines.Resume(Coroutines.Phase.FixedUpdate);
             RunStarts();
             foreach (var b in Live())
             {
@@ -324,7 +323,7 @@ namespace UnityEngine
 
     internal static class Coroutines
     {
-        internal enum Phase { FixedUpdate, Update, EndOfFrame }
+        internal enum Phase { Update, EndOfFrame }
 
         private static readonly List<Coroutine> running = new List<Coroutine>();
 

@@ -18,8 +18,6 @@ namespace UnityEngine
         FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8
     }
 
-    public enum QueryTriggerInteraction { UseGlobal, Collide }
-
     public struct Bounds
     {
         public Vector3 center;
@@ -178,7 +176,6 @@ namespace UnityEngine
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         public static bool autoSimulation = true;
-        public static bool queriesHitTriggers = true;
         private static readonly List<Collider> colliders = new List<Collider>();
         private static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         private static readonly List<Joint> joints = new List<Joint>();
@@ -234,15 +231,17 @@ namespace UnityEngine
             }
             SolveJoints();
             var live = colliders.Where(c => c.Live).ToList();
+            // The bodies of this step's colliders; a solid collider has none, so it cannot move in it.
+            var body = live.ToDictionary(c => c, c => c.attachedRigidbody);
+            var solids = live.Where(c => !c.isTrigger && body[c] == null).Select(c => (collider: c, bounds: c.bounds)).ToList();
             var contacts = new HashSet<(Collider, Collider)>();
             foreach (var rb in moving)
             {
-                foreach (var own in live.Where(c => !c.isTrigger && c.attachedRigidbody == rb).ToList())
+                foreach (var own in live.Where(c => !c.isTrigger && body[c] == rb).ToList())
                 {
-                    foreach (var solid in live)
+                    foreach (var solid in solids)
                     {
-                        if (solid.isTrigger || solid.attachedRigidbody != null) continue;
-                        if (PushOut(rb, own, solid, previous[rb])) contacts.Add((own, solid));
+                        if (PushOut(rb, own, solid.bounds, previous[rb])) contacts.Add((own, solid.collider));
                     }
                 }
             }
@@ -257,15 +256,15 @@ namespace UnityEngine
             contactPairs = contacts;
 
             var triggers = new HashSet<(Collider, Collider)>();
-            foreach (var a in live.Where(c => c.attachedRigidbody != null).ToList())
+            var boxes = live.ToDictionary(c => c, c => c.bounds);
+            foreach (var a in live.Where(c => body[c] != null))
             {
-                var ab = a.bounds;
                 foreach (var b in live)
                 {
-                    if (b == a || a.isTrigger == b.isTrigger && a.isTrigger || !(a.isTrigger || b.isTrigger)) continue;
-                    if (b.attachedRigidbody == a.attachedRigidbody) continue;
-                    if (b.attachedRigidbody != null && b.GetInstanceID() < a.GetInstanceID()) continue;
-                    if (ab.Intersects(b.bounds)) triggers.Add((a, b));
+                    // A pair of one trigger and one other collider, not both on the same body, each pair once.
+                    if (a.isTrigger == b.isTrigger || body[b] == body[a]) continue;
+                    if (body[b] != null && b.GetInstanceID() < a.GetInstanceID()) continue;
+                    if (boxes[a].Intersects(boxes[b])) triggers.Add((a, b));
                 }
             }
             foreach (var pair in triggers.ToList())
@@ -280,10 +279,10 @@ namespace UnityEngine
         }
 
         /// <summary>Pushes a moving box out of a solid one along the side it came from; true when they touch.</summary>
-        private static bool PushOut(Rigidbody rb, Collider own, Collider solid, Vector3 before)
+        private static bool PushOut(Rigidbody rb, Collider own, Bounds b, Vector3 before)
         {
             const float touch = 0.01f;
-            Bounds a = own.bounds, b = solid.bounds;
+            Bounds a = own.bounds;
             if (a.min.z > b.max.z || a.max.z < b.min.z) return false;
             float left = a.max.x - b.min.x, right = b.max.x - a.min.x, down = a.max.y - b.min.y, up = b.max.y - a.min.y;
             if (left < -touch || right < -touch || down < -touch || up < -touch) return false;
@@ -365,17 +364,18 @@ namespace UnityEngine
             return Raycast(origin, direction, out _, maxDistance, layerMask);
         }
 
-        /// <summary>The nearest collider box the ray enters within maxDistance (a box holding the origin is not hit).</summary>
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask,
-            QueryTriggerInteraction query = QueryTriggerInteraction.UseGlobal)
+        /// <summary>
+        /// The nearest collider box, triggers included as by the engine's default, that the ray enters
+        /// within maxDistance (a box holding the origin is not hit).
+        /// </summary>
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance, int layerMask)
         {
             hit = default;
             Vector3 d = direction.normalized;
-            bool triggers = query == QueryTriggerInteraction.Collide || query == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
             float best = maxDistance;
             foreach (var c in colliders)
             {
-                if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0 || c.isTrigger && !triggers) continue;
+                if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var b = c.bounds;
                 if (b.Contains(origin)) continue;
                 float tMin = 0, tMax = float.MaxValue;
