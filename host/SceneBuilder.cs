@@ -342,9 +342,9 @@ public static class SceneBuilder
             var row = Ui<RankItem>("RankRow" + (i + 1), s.Ranking.transform);
             row.gameObject.AddComponent<Image>();
             row.playerName = Label("Name", row.transform, "");
-            row.lastPlayerImage = Ui<Image>("LastPlayer", row.transform).gameObject;
-            row.eliminatedRed = Ui<Image>("EliminatedRed", row.transform).gameObject;
-            row.outlineGo = Ui<Image>("Outline", row.transform).gameObject;
+            row.lastPlayerImage = Icon("LastPlayer", row.transform);
+            row.eliminatedRed = Icon("EliminatedRed", row.transform);
+            row.outlineGo = Icon("Outline", row.transform);
             s.Ranking.rankItems.Add(row);
         }
 
@@ -745,6 +745,14 @@ public static class SceneBuilder
         go.AddComponent<BoxCollider>().size = new Vector3(x1 - x0, thickness, 4);
         go.AddComponent<MeshRenderer>().sharedMaterial = material;
         return go;
+    }
+
+    /// <summary>An image with a placeholder sprite of its own name.</summary>
+    private static GameObject Icon(string name, Transform parent)
+    {
+        var image = Ui<Image>(name, parent);
+        image.sprite = Spr(name);
+        return image.gameObject;
     }
 
     private static GameObject Plane(string name, Material material)
