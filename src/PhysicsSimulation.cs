@@ -46,22 +46,26 @@ public class PhysicsSimulation : MonoBehaviour
 
     public List<Vector3> PoleSimulation(Vector3 start, PolePlatform pole)
     {
-        PlaceAt(start);
-        simulationPlayer.SetMoveDirection(GetExitDirection(pole));
-        simulationPlayer.AddSimulationForce(pole.GetExitForce(), ForceMode.Impulse);
-        simulationPlayer.DisableMoveForceSimulate();
-        return Simulate("Pole " + pole.name, start);
+        return ExitForceSimulation("Pole " + pole.name, start, pole, pole.GetExitForce());
     }
 
     public List<Vector3> RopeSimulation(Vector3 start, Rope rope)
     {
         // A spawned rope part carries its template's settings; the template is asked when known.
         Rope source = rope.GetParentRope() != null ? rope.GetParentRope() : rope;
+        return ExitForceSimulation("Rope " + rope.name, start, source, source.GetExitForce());
+    }
+
+    /// <summary>
+    /// A pole or rope lets go: the exit force as an impulse, the move force off until landing.
+    /// </summary>
+    private List<Vector3> ExitForceSimulation(string label, Vector3 start, PlatformBase platform, Vector3 exitForce)
+    {
         PlaceAt(start);
-        simulationPlayer.SetMoveDirection(GetExitDirection(source));
-        simulationPlayer.AddSimulationForce(source.GetExitForce(), ForceMode.Impulse);
+        simulationPlayer.SetMoveDirection(GetExitDirection(platform));
+        simulationPlayer.AddSimulationForce(exitForce, ForceMode.Impulse);
         simulationPlayer.DisableMoveForceSimulate();
-        return Simulate("Rope " + rope.name, start);
+        return Simulate(label, start);
     }
 
     public List<Vector3> SliderSimulation(Vector3 start, SlidePlatform slide)
