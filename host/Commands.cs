@@ -8,8 +8,9 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The typed commands, one a line (see ../shared/JOBS.md). Run returns what to print; an unknown
-/// command or name gives an error line and the loop goes on.
+/// The typed commands, one a line (the README lists them). Run returns what to print; an unknown
+/// command or name gives an error line and the loop goes on. Input is handled in a frame, as the
+/// engine's event system does, so the screen after it shows the frame's outcome.
 /// </summary>
 public class Commands
 {
@@ -34,15 +35,17 @@ public class Commands
         {
             switch (words[0])
             {
+                case "click" when rest == "Ad":
+                    return AfterInput(ClickAd(), "clicked Ad");
                 case "click" when words.Length >= 2:
-                    return UiDriver.Click(rest) ?? "clicked " + rest;
+                    return AfterInput(UiDriver.Click(rest), "clicked " + rest);
                 case "type" when words.Length >= 2:
                     var text = rest.Substring(words[1].Length).Trim();
-                    return UiDriver.Type(words[1], text) ?? $"typed \"{text}\" into {words[1]}";
+                    return AfterInput(UiDriver.Type(words[1], text), $"typed \"{text}\" into {words[1]}");
                 case "toggle" when words.Length == 3 && (words[2] == "on" || words[2] == "off"):
-                    return UiDriver.Toggle(words[1], words[2] == "on") ?? $"{words[1]} {words[2]}";
+                    return AfterInput(UiDriver.Toggle(words[1], words[2] == "on"), $"{words[1]} {words[2]}");
                 case "slide" when words.Length == 3:
-                    return UiDriver.Slide(words[1], Number(words[2])) ?? $"{words[1]} = {words[2]}";
+                    return AfterInput(UiDriver.Slide(words[1], Number(words[2])), $"{words[1]} = {words[2]}");
                 case "tap" when words.Length == 1:
                     EngineLoop.Tap();
                     EngineLoop.Frame();
@@ -51,7 +54,7 @@ public class Commands
                     EngineLoop.Run(Number(words[1]));
                     return $"waited {words[1]} s (time {Time.time.ToString("0.00", CultureInfo.InvariantCulture)})";
                 case "screen" when words.Length == 1:
-                    return UiDriver.Screen() + Lobby() + Racers();
+                    return UiDriver.Screen() + View() + StoreModel() + Lobby() + Racers();
                 case "menu" when words.Length >= 3:
                     return Menu(words[1], rest.Substring(words[1].Length).Trim());
                 case "quit" when words.Length == 1:
@@ -76,9 +79,35 @@ public class Commands
         return float.Parse(text, CultureInfo.InvariantCulture);
     }
 
+    /// <summary>After input that was taken, one frame runs; an error is returned as it is.</summary>
+    private static string AfterInput(string error, string done)
+    {
+        if (error != null)
+        {
+            return error;
+        }
+        EngineLoop.Frame();
+        return done;
+    }
+
+    /// <summary>The viewer's click on the ad network's view of the rewarded ad that shows.</summary>
+    private static string ClickAd()
+    {
+        var ad = (RewardedAd)Ser.Get(AdManager.instance, "_rewardedAd");
+        if (!ad.IsShowing)
+        {
+            return "no ad shows";
+        }
+        ad.Click();
+        return null;
+    }
+
+    /// <summary>The level tools' path methods, which the editor offers beside the [ContextMenu] items.</summary>
+    private static readonly string[] LevelTools = { "CalculatePaths", "CalculateJumpPath", "ResetPath" };
+
     /// <summary>
-    /// Runs a [ContextMenu] item of any component of a live object, as the editor does, or, for the
-    /// level tools that have none, a public parameterless method of that name.
+    /// Runs a [ContextMenu] item of any component of a live object, as the editor does, or one of
+    /// the level tools' path methods; nothing else.
     /// </summary>
     private static string Menu(string objectName, string item)
     {
@@ -93,7 +122,7 @@ public class Commands
             var method = component.GetType()
                 .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(m => m.GetParameters().Length == 0
-                    && (m.GetCustomAttribute<ContextMenu>()?.menuItem == item || m.IsPublic && m.Name == item));
+                    && (m.GetCustomAttribute<ContextMenu>()?.menuItem == item || m.IsPublic && m.Name == item && LevelTools.Contains(item)));
             if (method != null)
             {
                 method.Invoke(component, null);
@@ -101,6 +130,49 @@ public class Commands
             }
         }
         return found ? $"error: {objectName} has no menu item {item}" : $"error: no live object named {objectName}";
+    }
+
+    /// <summary>
+    /// What the 3D view shows: the ground, the background plane, the props, the light's shadows,
+    /// the camera distance and the direction arrows' colour set.
+    /// </summary>
+    private string View()
+    {
+        var theme = scene.Theme;
+        var newTheme = FirebaseController.NewTheme;
+        var ground = newTheme ? "colour " + Hex(theme.newGroundMaterial.color) : "texture " + Name(theme.groundMaterial.mainTexture);
+        var background = "gradient";
+        if (theme.bgPlaneTileTexture.activeSelf)
+        {
+            background = "tile " + Name((newTheme ? theme.newBgMaterialTileTexture : theme.bgMaterialTileTexture).mainTexture);
+        }
+        else if (theme.bgPlaneOneColor.activeSelf)
+        {
+            background = "one colour " + Hex((newTheme ? theme.newBgMaterialOneColor : theme.bgMaterialOneColor).GetColor("_GradientTopColor"));
+        }
+        var level = (Level)Ser.Get(scene.GameManager, "currentLevel");
+        var props = level != null && level.props.activeInHierarchy ? "on" : "off";
+        var shadows = scene.Light.shadows == LightShadows.None ? "none" : "soft";
+        var arrow = level?.GetComponentInChildren<SpriteRenderer>()?.sprite;
+        var arrows = theme.greenArrows.Contains(arrow) ? "green" : theme.blueArrows.Contains(arrow) ? "blue" : theme.redArrows.Contains(arrow) ? "red" : "none";
+        return $"view: ground {ground}; background {background}; props {props}; shadows {shadows}; camera z {F(scene.Camera.transform.position.z)}; arrows {arrows}\n";
+    }
+
+    /// <summary>
+    /// The store's preview model, while the store is open: the character shown, its shirt and the
+    /// animation it plays.
+    /// </summary>
+    private string StoreModel()
+    {
+        if (!scene.Store.gameObject.activeInHierarchy)
+        {
+            return "";
+        }
+        var model = scene.StoreModel;
+        var shown = model.characters.FirstOrDefault(c => c.gameObject.activeSelf);
+        var anim = ((CharacterBase)Ser.Get(model, "activeCharacter")).GetAnim();
+        return $"store model: character {(shown != null ? shown.name : "none")} shirt {Name(model.material.mainTexture)} "
+            + $"animation {anim.CurrentState} DanceType {anim.GetFloat("DanceType")}\n";
     }
 
     /// <summary>
@@ -118,7 +190,8 @@ public class Commands
     }
 
     /// <summary>
-    /// The racers taking part: name, position, state, lap, rank and the marks over the runner.
+    /// The racers taking part: name, position, state, lap, rank, character and shirt, and the marks
+    /// over the runner.
     /// </summary>
     private string Racers()
     {
@@ -126,10 +199,12 @@ public class Commands
         foreach (var racer in scene.Players.Where(p => p.PlayerIsActive()))
         {
             var p = racer.transform.position;
-            text.Append($"racer {racer.GetPlayerName()}: pos ({F(p.x)}, {F(p.y)}) state {racer.GetState()} lap {racer.GetLapCount()} rank {racer.GetPlayerRank()}");
+            var character = (CharacterBase)Ser.Get(racer, "activeCharacter");
+            var shirt = ((Material)Ser.Get(racer, "playerMaterial")).mainTexture;
+            text.Append($"racer {racer.GetPlayerName()}: pos ({F(p.x)}, {F(p.y)}) state {racer.GetState()} lap {racer.GetLapCount()} rank {racer.GetPlayerRank()}"
+                + $" character {character.name} shirt {Name(shirt)}");
             // The active character carries the marks; a racer whose character is hidden is eliminated.
-            var character = ((List<CharacterBase>)Ser.Get(racer, "characters")).FirstOrDefault(c => c.gameObject.activeSelf);
-            if (character == null)
+            if (!character.gameObject.activeSelf)
             {
                 text.AppendLine(" eliminated");
                 continue;
@@ -151,6 +226,16 @@ public class Commands
             text.AppendLine(" marks " + (marks.Count > 0 ? string.Join(" ", marks) : "none"));
         }
         return text.ToString();
+    }
+
+    private static string Name(UnityEngine.Object asset)
+    {
+        return asset != null ? asset.name : "none";
+    }
+
+    private static string Hex(Color colour)
+    {
+        return "#" + ColorUtility.ToHtmlStringRGB(colour);
     }
 
     private static string F(float value)

@@ -30,6 +30,7 @@ public class RewardedAd
     private float _timer;
 
     public bool IsLoaded => _state == State.Loaded;
+    public bool IsShowing => _state == State.Showing;
 
     /// <summary>
     /// Starts loading; ignored while an ad is already loading, loaded or showing.

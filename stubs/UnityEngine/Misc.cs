@@ -153,6 +153,11 @@ namespace UnityEngine
         {
             colors[property] = value;
         }
+
+        public Color GetColor(string property)
+        {
+            return colors.TryGetValue(property, out var value) ? value : Color.black;
+        }
     }
 
     public class Renderer : Component
