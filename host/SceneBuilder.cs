@@ -19,23 +19,14 @@ public class Scene
     public List<Controller> Ais = new List<Controller>();
     /// <summary>GameManager.players: the player first, then the AI runners.</summary>
     public List<Controller> Players = new List<Controller>();
-    public Controller SimulationPlayer;
-    public List<Level> LevelPrefabs = new List<Level>();
     public StoreManager Store;
     public StoreModelScript StoreModel;
     public ThemeManager Theme;
-    public SettingsManager Settings;
-    public GameObject SettingsPanel;
     public RankingManager Ranking;
-    public AiSkinManager AiSkin;
-    public PhysicsSimulation PhysicsSimulation;
     public Camera Camera;
-    public CameraFollower CameraFollower;
     public Light Light;
-    public GameObject Canvas;
     public GameObject LobbyPlatform;
     public GameObject RateUsPanel;
-    public GameObject MapPopup;
     /// <summary>Shirt textures: the three store shirts first, then the AI runners' own.</summary>
     public List<Texture> Shirts = new List<Texture>();
 }
@@ -77,10 +68,10 @@ public static class SceneBuilder
             s.Shirts.Add(Tex("Shirt_" + shirtNames[i]));
             pairs.Add(new MatColorPair { texture = s.Shirts[i], color = shirtColors[i] });
         }
-        s.AiSkin = Obj("AiSkinManager").AddComponent<AiSkinManager>();
-        s.AiSkin.materialColorPair = ScriptableObject.CreateInstance<MaterialColorPair>();
-        s.AiSkin.materialColorPair.colors = pairs;
-        Ser.Set(s.AiSkin, "characterCount", CharacterNames.Length);
+        var aiSkin = Obj("AiSkinManager").AddComponent<AiSkinManager>();
+        aiSkin.materialColorPair = ScriptableObject.CreateInstance<MaterialColorPair>();
+        aiSkin.materialColorPair.colors = pairs;
+        Ser.Set(aiSkin, "characterCount", CharacterNames.Length);
 
         s.Theme = BuildTheme();
 
@@ -94,8 +85,11 @@ public static class SceneBuilder
         ropeBody.drag = 2;
         ropePart.AddComponent<BoxCollider>().isTrigger = true;
         ropePart.AddComponent<CharacterJoint>();
-        s.LevelPrefabs.Add(BuildLevel("Level1", prefabs.transform, ropeBody, s.Theme.groundMaterial, false));
-        s.LevelPrefabs.Add(BuildLevel("Level2", prefabs.transform, ropeBody, s.Theme.groundMaterial, true));
+        var levelPrefabs = new List<Level>
+        {
+            BuildLevel("Level1", prefabs.transform, ropeBody, s.Theme.groundMaterial, false),
+            BuildLevel("Level2", prefabs.transform, ropeBody, s.Theme.groundMaterial, true)
+        };
 
         // Racers: the player and four AI runners at the start line, and the simulation runner parked away.
         for (var i = 0; i < 5; i++)
@@ -108,15 +102,13 @@ public static class SceneBuilder
             }
         }
         s.Player = s.Players[0];
-        s.SimulationPlayer = Runner("SimulationPlayer", 5, false, new Vector3(0, -100, 0), s.Shirts[0]);
-        s.PhysicsSimulation = Obj("PhysicsSimulation").AddComponent<PhysicsSimulation>();
-        Ser.Set(s.PhysicsSimulation, "simulationPlayer", s.SimulationPlayer);
+        var simulationPlayer = Runner("SimulationPlayer", 5, false, new Vector3(0, -100, 0), s.Shirts[0]);
+        Ser.Set(Obj("PhysicsSimulation").AddComponent<PhysicsSimulation>(), "simulationPlayer", simulationPlayer);
 
         var cameraGo = Obj("Main Camera", null, new Vector3(0, 2, -20));
         cameraGo.tag = "MainCamera";
         s.Camera = cameraGo.AddComponent<Camera>();
-        s.CameraFollower = cameraGo.AddComponent<CameraFollower>();
-        Ser.Set(s.CameraFollower, ("target", s.Player), ("offset", new Vector3(0, 2, 0)), ("zDistance", 20f));
+        Ser.Set(cameraGo.AddComponent<CameraFollower>(), ("target", s.Player), ("offset", new Vector3(0, 2, 0)), ("zDistance", 20f));
 
         // The store's preview model, seen by the store camera.
         var modelMaterial = new Material { name = "StoreModelMaterial" };
@@ -138,7 +130,7 @@ public static class SceneBuilder
         // GameManager last: every other object is awake before it.
         s.GameManager = Obj("GameManager").AddComponent<GameManager>();
         Ser.Set(s.GameManager,
-            ("levelPrefabs", s.LevelPrefabs),
+            ("levelPrefabs", levelPrefabs),
             ("levelPlayerInfos", new List<LevelPlayerInfo> { new LevelPlayerInfo(0, 4, 3), new LevelPlayerInfo(1, 4, 3) }),
             ("seasonWinCounts", new List<int> { 3, 4, 5 }),
             ("players", s.Players),
@@ -287,9 +279,9 @@ public static class SceneBuilder
 
     private static void BuildUi(Scene s, List<SearchingPlayer> searchSlots)
     {
-        s.Canvas = Obj("Canvas");
-        s.Canvas.AddComponent<Canvas>();
-        var canvas = s.Canvas.transform;
+        var canvasGo = Obj("Canvas");
+        canvasGo.AddComponent<Canvas>();
+        var canvas = canvasGo.transform;
 
         // Main menu, with the store inside it.
         var menu = Panel<MainMenuUi>("MainMenu", canvas);
@@ -302,7 +294,7 @@ public static class SceneBuilder
         menu.playButton = Btn("PlayButton", main, "Play");
         menu.openStoreButton = Btn("StoreButton", main, "Store");
         var settingsButton = Btn("SettingsButton", main, "Settings");
-        var popup = s.MapPopup = menu.popupPanel = Ui("MapPopup", menu.transform);
+        var popup = menu.popupPanel = Ui("MapPopup", menu.transform);
         Label("MapPopupText", popup.transform, "Season completed!");
         Btn("MapPopupCloseButton", popup.transform, "Close").onClick.AddListener(() => popup.SetActive(false));
         popup.SetActive(false);
@@ -392,8 +384,8 @@ public static class SceneBuilder
         rateUs.SetActive(false);
 
         // The debug settings panel starts closed, so its OnEnable refreshes the AI level label on opening.
-        var panel = s.SettingsPanel = Ui("SettingsPanel", canvas);
-        var settings = s.Settings = panel.AddComponent<SettingsManager>();
+        var panel = Ui("SettingsPanel", canvas);
+        var settings = panel.AddComponent<SettingsManager>();
         var p = panel.transform;
         settings.aiLevelText = Label("AiLevelText", p, "");
         settings.distanceText = Label("DistanceText", p, "Camera distance: 20");
@@ -420,7 +412,7 @@ public static class SceneBuilder
 
         // Added last, so its Start (which shows the menu and may hide the stage bar for a bonus)
         // runs after the panels' own Start.
-        var ui = s.Ui = s.Canvas.AddComponent<UiManagerNew>();
+        var ui = s.Ui = canvasGo.AddComponent<UiManagerNew>();
         ui.searchPlatform = s.LobbyPlatform;
         ui.mainMenuUi = menu;
         ui.searchUi = search;

@@ -12,11 +12,6 @@ public static class Ser
     public static void Set(object target, string field, object value)
     {
         var f = Field(target, field);
-        // Numbers are converted (an int literal for a float field); other values must fit as they are.
-        if (value != null && f.FieldType.IsPrimitive && value.GetType() != f.FieldType)
-        {
-            value = Convert.ChangeType(value, f.FieldType);
-        }
         f.SetValue(target, value);
     }
 
