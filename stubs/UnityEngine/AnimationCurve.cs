@@ -11,10 +11,6 @@ namespace UnityEngine
         public float inTangent;
         public float outTangent;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
@@ -37,7 +33,6 @@ namespace UnityEngine
 
         public Keyframe[] keys
         {
-            get => (Keyframe[])_keys.Clone();
             set
             {
                 _keys = (Keyframe[])value.Clone();
@@ -48,10 +43,6 @@ namespace UnityEngine
         // Cubic Hermite between neighbouring keys; outside the keys the end values hold.
         public float Evaluate(float time)
         {
-            if (_keys.Length == 0)
-            {
-                return 0f;
-            }
             if (time <= _keys[0].time)
             {
                 return _keys[0].value;
@@ -68,11 +59,6 @@ namespace UnityEngine
             }
             Keyframe k0 = _keys[i];
             Keyframe k1 = _keys[i + 1];
-            // An infinite tangent makes the segment a step that holds the left value.
-            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent))
-            {
-                return k0.value;
-            }
             float dt = k1.time - k0.time;
             float s = (time - k0.time) / dt;
             float s2 = s * s;
@@ -86,10 +72,6 @@ namespace UnityEngine
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }

@@ -12,33 +12,23 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
+        internal static Object Instantiate(Object original)
         {
-            if (original is GameObject go) return CloneTree(go, parent, worldPositionStays);
-            if (original is Component c)
-            {
-                var copy = CloneTree(c.gameObject, parent, worldPositionStays);
-                return copy.components[c.gameObject.components.IndexOf(c)];
-            }
-            var asset = (Object)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, asset, new Dictionary<Object, Object>());
-            asset.name = original.name + "(Clone)";
-            return asset;
+            var c = (Component)original;
+            var copy = CloneTree(c.gameObject);
+            return copy.components[c.gameObject.components.IndexOf(c)];
         }
 
-        private static GameObject CloneTree(GameObject source, Transform parent, bool worldPositionStays)
+        private static GameObject CloneTree(GameObject source)
         {
             var map = new Dictionary<Object, Object>();
             var pairs = new List<(Component, Component)>();
             bool wasLoading = EngineLoop.loading;
             EngineLoop.loading = true;
-            var root = Build(source, parent, map, pairs);
+            var root = Build(source, null, map, pairs);
             foreach (var (from, to) in pairs) CopyFields(from, to, map);
-            if (parent == null || worldPositionStays)
-            {
-                root.transform.position = source.transform.position;
-                root.transform.rotation = source.transform.rotation;
-            }
+            root.transform.position = source.transform.position;
+            root.transform.rotation = source.transform.rotation;
             root.name = source.name + "(Clone)";
             foreach (var (_, to) in pairs)
             {
@@ -133,12 +123,6 @@ namespace UnityEngine
                 var newList = (IList)Activator.CreateInstance(type);
                 foreach (var item in list) newList.Add(CloneValue(item, map));
                 return newList;
-            }
-            if (value is IDictionary dict)
-            {
-                var newDict = (IDictionary)Activator.CreateInstance(type);
-                foreach (DictionaryEntry e in dict) newDict[e.Key] = CloneValue(e.Value, map);
-                return newDict;
             }
             if (type.IsDefined(typeof(SerializableAttribute), false) || IsEngineType(type))
             {

@@ -151,13 +151,11 @@ namespace UnityEngine
             Input.mouseDown = tapPending;
             tapPending = false;
             RunStarts();
-            Time.inFixedStep = true;
             foreach (var b in Live())
             {
                 if (b.started) Send(b, "FixedUpdate");
             }
             if (Physics.autoSimulation) Physics.Simulate(Time.fixedDeltaTime);
-            Time.inFixedStep = false;
             RunStarts();
             foreach (var b in Live())
             {
@@ -189,24 +187,12 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
-            if (obj == null) return;
-            if (obj is GameObject go)
-            {
-                foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToList()) DestroyComponent(c, go.activeInHierarchy);
-                go.transform.parent?.children.Remove(go.transform);
-                go.destroyed = true;
-                GameObject.all.Remove(go);
-            }
-            else if (obj is Component c && !(c is Transform))
-            {
-                DestroyComponent(c, c.gameObject.activeInHierarchy);
-                c.gameObject.components.Remove(c);
-            }
-            else
-            {
-                obj.destroyed = true;
-            }
+            if (!(obj is GameObject go) || go == null) return;
+            foreach (var child in go.transform.children.ToList()) DestroyNow(child.gameObject);
+            foreach (var c in go.components.ToList()) DestroyComponent(c, go.activeInHierarchy);
+            go.transform.parent?.children.Remove(go.transform);
+            go.destroyed = true;
+            GameObject.all.Remove(go);
         }
 
         private static void DestroyComponent(Component c, bool active)
@@ -243,7 +229,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
-        internal static bool inFixedStep;
         public static float deltaTime => EngineLoop.FrameStep;
         public static float fixedDeltaTime = EngineLoop.FrameStep;
     }
@@ -379,10 +364,6 @@ namespace UnityEngine
                     case WaitForEndOfFrame _:
                         Wait(c, y, Phase.EndOfFrame, Time.frameCount);
                         return;
-                    case Coroutine other:
-                        if (other.done) continue;
-                        Wait(c, other, Phase.Update, Time.frameCount);
-                        return;
                     case IEnumerator nested:
                         c.stack.Push(nested);
                         continue;
@@ -417,7 +398,6 @@ namespace UnityEngine
                     continue;
                 }
                 if (c.waitingOn is WaitForSeconds && Time.time < c.resumeTime - 0.0001f) continue;
-                if (c.waitingOn is Coroutine other && !other.done) continue;
                 Step(c);
             }
         }

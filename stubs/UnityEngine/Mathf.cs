@@ -39,9 +39,6 @@ namespace UnityEngine
 
         public static float Cos(float f) => MathF.Cos(f);
 
-        // 1 for zero too, as the engine does.
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
-
         // Halves round to the even neighbour, as System.Math does by default.
         public static int RoundToInt(float f) => (int)MathF.Round(f);
     }

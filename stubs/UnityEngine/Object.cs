@@ -68,7 +68,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false);
+            return (T)Cloner.Instantiate(original);
         }
 
         /// <summary>Destroys at the end of the frame, as the engine does.</summary>

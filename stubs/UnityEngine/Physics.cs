@@ -8,14 +8,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse, VelocityChange }
 
     public enum CollisionDetectionMode { Discrete, Continuous }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8
+        FreezePositionZ = 8
     }
 
     public struct Bounds
@@ -82,7 +82,6 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: force += f / mass; break;
-                case ForceMode.Acceleration: force += f; break;
                 case ForceMode.Impulse: velocity += f / mass; break;
                 default: velocity += f; break;
             }
@@ -132,20 +131,9 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
         public float height = 2;
-        public int direction = 1;
         internal override Vector3 LocalCenter => center;
 
-        internal override Vector3 LocalSize
-        {
-            get
-            {
-                var s = Vector3.one * radius * 2;
-                if (direction == 0) s.x = height;
-                else if (direction == 1) s.y = height;
-                else s.z = height;
-                return s;
-            }
-        }
+        internal override Vector3 LocalSize => new Vector3(radius * 2, height, radius * 2);
     }
 
     public class Joint : Component
@@ -161,8 +149,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
-        public float distance;
         public Collider collider;
     }
 
@@ -222,8 +208,6 @@ namespace UnityEngine
                 var v = rb.velocity + rb.force * step;
                 if (rb.useGravity) v += gravity * step;
                 v *= Mathf.Max(0, 1 - rb.drag * step);
-                if ((rb.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-                if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
                 rb.velocity = v;
                 rb.force = Vector3.zero;
@@ -379,7 +363,6 @@ namespace UnityEngine
                 var b = c.bounds;
                 if (b.Contains(origin)) continue;
                 float tMin = 0, tMax = float.MaxValue;
-                int axisHit = -1;
                 bool miss = false;
                 for (int axis = 0; axis < 3 && !miss; axis++)
                 {
@@ -391,21 +374,13 @@ namespace UnityEngine
                     }
                     float t1 = (lo - o) / dir, t2 = (hi - o) / dir;
                     if (t1 > t2) (t1, t2) = (t2, t1);
-                    if (t1 > tMin)
-                    {
-                        tMin = t1;
-                        axisHit = axis;
-                    }
+                    if (t1 > tMin) tMin = t1;
                     tMax = Mathf.Min(tMax, t2);
                     miss = tMin > tMax;
                 }
                 if (miss || tMin > best) continue;
                 best = tMin;
-                var normal = Vector3.zero;
-                if (axisHit == 0) normal.x = -Mathf.Sign(d.x);
-                if (axisHit == 1) normal.y = -Mathf.Sign(d.y);
-                if (axisHit == 2) normal.z = -Mathf.Sign(d.z);
-                hit = new RaycastHit { point = origin + d * tMin, distance = tMin, collider = c, normal = normal };
+                hit = new RaycastHit { point = origin + d * tMin, collider = c };
             }
             return hit.collider != null;
         }
