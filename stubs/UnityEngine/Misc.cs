@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public static string FilePath
         {
-            get => filePath;
             set
             {
                 filePath = value;
@@ -119,27 +118,22 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width = 64;
-        public int height = 64;
     }
 
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
+            return new Sprite { rect = rect, name = texture != null ? texture.name : "" };
         }
     }
 
@@ -147,11 +141,9 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Texture mainTexture;
-        private Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public void SetColor(string property, Color value)
         {
-            colors[property] = value;
         }
     }
 
@@ -182,11 +174,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-
         public void Play()
         {
-            isPlaying = true;
         }
     }
 

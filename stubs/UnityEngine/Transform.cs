@@ -29,11 +29,7 @@ namespace UnityEngine
             other.children.Clear();
         }
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value, true);
-        }
+        public Transform parent => _parent;
 
         public int childCount => children.Count;
 
@@ -92,7 +88,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get => localRotation.eulerAngles;
             set => localRotation = Quaternion.Euler(value);
         }
 
@@ -100,7 +95,6 @@ namespace UnityEngine
 
         public Vector3 forward
         {
-            get => rotation * Vector3.forward;
             set
             {
                 if (value.sqrMagnitude > 0) rotation = Quaternion.LookRotation(value);
@@ -109,7 +103,6 @@ namespace UnityEngine
 
         public Vector3 right
         {
-            get => rotation * Vector3.right;
             set => rotation = Quaternion.FromToRotation(Vector3.right, value);
         }
 
