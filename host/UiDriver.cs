@@ -121,9 +121,6 @@ public static class UiDriver
                 case TextMeshProUGUI tmp when !string.IsNullOrEmpty(tmp.text):
                     yield return $"text {name}: {Quote(tmp.text)}";
                     break;
-                case UnityEngine.UI.Text label when !string.IsNullOrEmpty(label.text):
-                    yield return $"text {name}: {Quote(label.text)}";
-                    break;
                 case Button _:
                     yield return $"button {name} ({(Clickable(go) ? "pressable" : "disabled")})";
                     break;

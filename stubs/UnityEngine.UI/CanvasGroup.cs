@@ -25,9 +25,7 @@ namespace UnityEngine
     public class RectOffset
     {
         public int left { get; set; }
-        public int right { get; set; }
         public int top { get; set; }
-        public int bottom { get; set; }
 
         public RectOffset()
         {
@@ -36,9 +34,7 @@ namespace UnityEngine
         public RectOffset(int left, int right, int top, int bottom)
         {
             this.left = left;
-            this.right = right;
             this.top = top;
-            this.bottom = bottom;
         }
     }
 }

@@ -9,9 +9,9 @@ namespace UnityEngine.EventSystems
     public class EventSystem : MonoBehaviour
     {
         /// <summary>
-        /// Nothing sets it in the stand-in unless the scene does; it may be null.
+        /// Nothing sets it in the stand-in: it is null.
         /// </summary>
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; }
     }
 
     public class BaseEventData

@@ -28,7 +28,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -46,17 +46,6 @@ namespace UnityEngine.UI
         {
             get => m_IsOn;
             set => Set(value);
-        }
-
-        /// <summary>
-        /// A click flips the toggle.
-        /// </summary>
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable)
-            {
-                isOn = !isOn;
-            }
         }
 
         private void Set(bool value)
@@ -88,7 +77,6 @@ namespace UnityEngine.UI
         /// </summary>
         public float minValue
         {
-            get => m_MinValue;
             set
             {
                 m_MinValue = value;
@@ -98,7 +86,6 @@ namespace UnityEngine.UI
 
         public float maxValue
         {
-            get => m_MaxValue;
             set
             {
                 m_MaxValue = value;

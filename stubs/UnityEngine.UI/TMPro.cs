@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Text : MaskableGraphic
+    public class TMP_Text : Graphic
     {
         public string text { get; set; } = "";
     }
@@ -31,34 +31,14 @@ namespace TMPro
         {
         }
 
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         private string m_Text = "";
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
-        /// <summary>
-        /// Setting it raises onValueChanged when the text changes (not onEndEdit).
-        /// </summary>
         public string text
         {
             get => m_Text;
-            set => SetText(value);
-        }
-
-        private void SetText(string input)
-        {
-            input = input ?? "";
-            if (m_Text == input)
-            {
-                return;
-            }
-            m_Text = input;
-            onValueChanged.Invoke(input);
+            set => m_Text = value ?? "";
         }
     }
 }
