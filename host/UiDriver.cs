@@ -19,7 +19,7 @@ using UnityEngine.UI;
 public static class UiDriver
 {
     /// <summary>
-    /// Sends a click to every enabled IPointerClickHandler on the object (Button, Toggle,
+    /// Sends a click to every enabled IPointerClickHandler on the object (Button,
     /// EventTrigger, the project's own handlers), as the engine's event system does.
     /// </summary>
     public static string Click(string name)
@@ -38,7 +38,7 @@ public static class UiDriver
     }
 
     /// <summary>
-    /// Types the text into the input field (raising onValueChanged), then ends the edit.
+    /// Types the text into the input field, then ends the edit.
     /// </summary>
     public static string Type(string name, string text)
     {

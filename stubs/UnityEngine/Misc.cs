@@ -141,9 +141,11 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Texture mainTexture;
+        private Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public void SetColor(string property, Color value)
         {
+            colors[property] = value;
         }
 
         public Color GetColor(string property)
