@@ -49,8 +49,8 @@ public class GameManager : MonoBehaviour
     private UserActionOnFinish userActionOnFinish;
     private readonly List<Controller> finishedPlayers = new List<Controller>();
     private readonly HashSet<Controller> eliminatedPlayers = new HashSet<Controller>();
-    // Battle royale: lap number -> live runners that completed it.
-    private readonly Dictionary<int, int> lapFinishCounts = new Dictionary<int, int>();
+    // Battle royale: lap number -> runners that completed it, in order.
+    private readonly Dictionary<int, List<Controller>> lapFinishers = new Dictionary<int, List<Controller>>();
 
     public int GoldCount
     {
@@ -148,7 +148,7 @@ public class GameManager : MonoBehaviour
         isRaceRunning = false;
         finishedPlayers.Clear();
         eliminatedPlayers.Clear();
-        lapFinishCounts.Clear();
+        lapFinishers.Clear();
 
         // Raised before the level is made: Controller.OnSearchStarted re-picks the character, and
         // the level creation after it hides the inactive runners and resets the new character.
@@ -199,28 +199,36 @@ public class GameManager : MonoBehaviour
     private void BattleRoyaleLap(Controller runner)
     {
         var lap = runner.GetLapCount();
-        lapFinishCounts.TryGetValue(lap, out var count);
-        lapFinishCounts[lap] = ++count;
-        var liveCount = GetLivePlayerCount();
-        if (count < liveCount)
-            return;
-
-        // The last live runner to complete this lap is out.
-        runner.Die();
-        eliminatedPlayers.Add(runner);
-        RankingManager.Instance.EliminatePlayer(); // reads the lowered live count
-        finishedPlayers.Add(runner);
-        if (runner == PlayerRunner)
+        if (!lapFinishers.TryGetValue(lap, out var finishers))
+            lapFinishers[lap] = finishers = new List<Controller>();
+        finishers.Add(runner);
+        // An elimination lowers the live count, so the lap after it may then be complete too.
+        for (; lapFinishers.TryGetValue(lap, out finishers); lap++)
         {
-            EndGame(liveCount);
-            return;
-        }
+            finishers.RemoveAll(eliminatedPlayers.Contains);
+            var liveCount = GetLivePlayerCount();
+            if (finishers.Count < liveCount)
+                return;
 
-        if (GetLivePlayerCount() == 1)
-        {
-            // The race ends as soon as the player is out, so the last one standing is the player.
-            finishedPlayers.Add(GetActivePlayers().Find(p => !eliminatedPlayers.Contains(p)));
-            EndGame(1);
+            // The last live runner to complete this lap is out.
+            runner = finishers[liveCount - 1];
+            runner.Die();
+            eliminatedPlayers.Add(runner);
+            RankingManager.Instance.EliminatePlayer(); // reads the lowered live count
+            finishedPlayers.Add(runner);
+            if (runner == PlayerRunner)
+            {
+                EndGame(liveCount);
+                return;
+            }
+
+            if (GetLivePlayerCount() == 1)
+            {
+                // The race ends as soon as the player is out, so the last one standing is the player.
+                finishedPlayers.Add(GetActivePlayers().Find(p => !eliminatedPlayers.Contains(p)));
+                EndGame(1);
+                return;
+            }
         }
     }
 

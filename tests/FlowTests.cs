@@ -61,22 +61,24 @@ public class FlowTests
         EngineLoop.Run(4f);
         Assert.True(TestGame.Shows("will be eliminated"));
 
-        TestGame.FinishLap(s.Player);
-        foreach (var ai in s.Ais) TestGame.FinishLap(ai);
+        foreach (var r in new[] { s.Player, s.Ais[0], s.Ais[1], s.Ais[2] }) Laps(r, 2);
+        TestGame.FinishLap(s.Ais[3]); // a lap behind: out, and at once the last of lap 2
         Assert.Empty(s.Ais[3].GetComponentsInChildren<CharacterBase>());
-        Assert.True(s.Ranking.rankItems[4].eliminatedRed.activeSelf);
-        Assert.False(s.Ranking.rankItems[3].eliminatedRed.activeSelf);
+        Assert.Empty(s.Ais[2].GetComponentsInChildren<CharacterBase>());
+        Assert.True(s.Ranking.rankItems[3].eliminatedRed.activeSelf);
+        Assert.False(s.Ranking.rankItems[2].eliminatedRed.activeSelf);
         Assert.True(s.Player.isGamePlaying);
 
-        foreach (var ai in s.Ais.Take(3)) TestGame.FinishLap(ai);
+        foreach (var ai in s.Ais.Take(2)) TestGame.FinishLap(ai);
         TestGame.FinishLap(s.Player);
         EngineLoop.Run(0.5f);
         Assert.Empty(s.Player.GetComponentsInChildren<CharacterBase>());
-        Assert.True(s.Ranking.rankItems[3].eliminatedRed.activeSelf);
+        Assert.True(s.Ranking.rankItems[2].eliminatedRed.activeSelf);
         var rows = s.Ui.finishUi.leaderBoardPanel.leaderBoardItems;
         Assert.Equal(new[] { "5.", s.Ais[3].GetPlayerName() }, new[] { rows[4].rankText.text, rows[4].playerNameText.text });
-        Assert.Equal(new[] { "4.", "Player" }, new[] { rows[3].rankText.text, rows[3].playerNameText.text });
-        Assert.All(rows.Take(3), r => Assert.Equal("?", r.playerNameText.text));
+        Assert.Equal(new[] { "4.", s.Ais[2].GetPlayerName() }, new[] { rows[3].rankText.text, rows[3].playerNameText.text });
+        Assert.Equal(new[] { "3.", "Player" }, new[] { rows[2].rankText.text, rows[2].playerNameText.text });
+        Assert.All(rows.Take(2), r => Assert.Equal("?", r.playerNameText.text));
         Assert.True(TestGame.Shows("button TryAgainButton (pressable)"));
         Assert.Equal(0, SeasonManager.CurrentStage);
         Assert.Empty(EngineLoop.Errors);
