@@ -579,7 +579,7 @@ public static class SceneBuilder
             {
                 G(x, 1);
                 var slide = GroundBox("SlidePlatform", t, x + 1, x + 13, 0, 1, groundMaterial).AddComponent<SlidePlatform>();
-                slide.slideSpeedPower = 1.5f;
+                slide.slideSpeedPower = 4.75f; // extra speed: half of a runner's 9.5
                 slide.exitDirection = Vector3.right;
                 // The ground box's centre is 0.5 under its top: these mark both ends on the surface.
                 slide.distanceStartTransform = Obj("SlideStart", slide.transform, new Vector3(-6, 0.5f, 0)).transform;

@@ -71,10 +71,8 @@ public class PhysicsSimulation : MonoBehaviour
     public List<Vector3> SliderSimulation(Vector3 start, SlidePlatform slide)
     {
         PlaceAt(start);
-        Vector3 direction = GetExitDirection(slide);
-        simulationPlayer.SetMoveDirection(direction);
+        simulationPlayer.SetMoveDirection(GetExitDirection(slide));
         simulationPlayer.SimulationStartVel();
-        simulationPlayer.AddSimulationForce(direction * slide.GetSlidePower(start), ForceMode.VelocityChange);
         return Simulate("Slide " + slide.name, start);
     }
 
@@ -133,7 +131,9 @@ public class PhysicsSimulation : MonoBehaviour
             Vector3 position = simulationPlayer.transform.position;
             path.Add(position);
 
-            bool grounded = IsGrounded(position);
+            bool grounded = IsGrounded(position, out RaycastHit hit);
+            // A slide under the runner gives its power as in the game.
+            simulationPlayer.GetComponent<StateManager>().UpdateSlide(grounded ? hit.collider.GetComponent<SlidePlatform>() : null);
             if (!airborne)
             {
                 // A slide starts on the ground: the flight begins where the runner leaves it.
@@ -156,9 +156,9 @@ public class PhysicsSimulation : MonoBehaviour
     /// <summary>
     /// A short ray down from just above the feet (the runner's pivot).
     /// </summary>
-    private bool IsGrounded(Vector3 position)
+    private bool IsGrounded(Vector3 position, out RaycastHit hit)
     {
-        return Physics.Raycast(position + Vector3.up * GroundCheckDistance, Vector3.down, GroundCheckDistance * 2, simulationPlayer.groundLayerMask);
+        return Physics.Raycast(position + Vector3.up * GroundCheckDistance, Vector3.down, out hit, GroundCheckDistance * 2, simulationPlayer.groundLayerMask);
     }
 
     /// <summary>

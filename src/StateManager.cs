@@ -66,10 +66,11 @@ public class StateManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The animator's isSliding bool marks the slide, so a ResetPlayer (which clears it and sets the
-    /// multiplier to 1) leaves nothing to restore.
+    /// The slide's power is extra speed on top of the runner's own; PhysicsSimulation applies it
+    /// here too. The animator's isSliding bool marks the slide, so a ResetPlayer (which clears it
+    /// and sets the multiplier to 1) leaves nothing to restore.
     /// </summary>
-    private void UpdateSlide(SlidePlatform slide)
+    public void UpdateSlide(SlidePlatform slide)
     {
         bool sliding = control.GetAnimBool("isSliding");
         if (slide != null)
@@ -79,7 +80,7 @@ public class StateManager : MonoBehaviour
                 multiplierBeforeSlide = control.GetSpeedMultiplier();
                 control.SetAnimBool("isSliding", true);
             }
-            control.SetSpeedMultiplier(slide.GetSlidePower(transform.position));
+            control.SetSpeedMultiplier(multiplierBeforeSlide + slide.GetSlidePower(transform.position) / control.GetMoveSpeed());
         }
         else if (sliding)
         {

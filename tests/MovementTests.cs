@@ -202,7 +202,9 @@ public class MovementTests
         Assert.True(RunUntil(() => Pos.x > 63));
         Assert.True(p.GetAnimBool("isSliding"));
         Assert.Equal(1.5f, p.GetSpeedMultiplier(), 3);
+        UnityEngine.Object.FindObjectOfType<SlidePlatform>().useDistancePower = true; // now the power falls to 0 at the end
         Assert.True(RunUntil(() => Pos.x > 74));
+        Assert.True(Vx > 9, "ends the slide at its own speed, not stopping");
         Assert.False(p.GetAnimBool("isSliding"));
         Assert.Equal(1f, p.GetSpeedMultiplier(), 3);
 
