@@ -57,6 +57,8 @@ public class StateManager : MonoBehaviour
     {
         // CheckFirstTouch only acts while the state is still OnAir, so it runs before the change.
         control.CheckFirstTouch();
+        // The platform just left can be taken again.
+        control.ResetLastPlatform();
         // The double jump comes back, except while an area force keeps it spent.
         control.SetDoubleJumpState(control.IsAreaForceApplyed());
         control.SetAnimBool("isJumped", false);

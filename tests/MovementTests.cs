@@ -177,6 +177,8 @@ public class MovementTests
         Assert.Equal(PlayerState.OnAir, p.GetState());
         Assert.Equal(Vector3.right, p.GetMoveDirection());
         Assert.True(Vx > 7 && Vy > 5, "rope exit force");
+        Place(130); // on the ground again, the rope just left takes the runner
+        Assert.True(RunUntil(() => p.GetState() == PlayerState.OnRope));
         Assert.Empty(EngineLoop.Errors);
     }
 
