@@ -162,7 +162,6 @@ public class GameManager : MonoBehaviour
                 runner.SetAIHardness(AILevels.Instance().CurrentAILevel);
         }
         RankingManager.Instance.ResetRanking();
-        PlayerRunner.SetPlayer(GetPlayerName());
     }
 
     public void StartGame()
