@@ -177,6 +177,8 @@ public class MovementTests
         Assert.Equal(PlayerState.OnAir, p.GetState());
         Assert.Equal(Vector3.right, p.GetMoveDirection());
         Assert.True(Vx > 7 && Vy > 5, "rope exit force");
+        Place(130); // on the ground again, the rope just left takes the runner
+        Assert.True(RunUntil(() => p.GetState() == PlayerState.OnRope));
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -202,7 +204,9 @@ public class MovementTests
         Assert.True(RunUntil(() => Pos.x > 63));
         Assert.True(p.GetAnimBool("isSliding"));
         Assert.Equal(1.5f, p.GetSpeedMultiplier(), 3);
+        UnityEngine.Object.FindObjectOfType<SlidePlatform>().useDistancePower = true; // now the power falls to 0 at the end
         Assert.True(RunUntil(() => Pos.x > 74));
+        Assert.True(Vx > 9, "ends the slide at its own speed, not stopping");
         Assert.False(p.GetAnimBool("isSliding"));
         Assert.Equal(1f, p.GetSpeedMultiplier(), 3);
 
