@@ -610,8 +610,8 @@ public static class SceneBuilder
                 ladder.exitDirection = Vector3.right;
                 Zone<LadderExit>("LadderExit", x + 4, 8.5f, 1.6f, 1.2f);
                 GroundBox("UpperPlatform", t, x + 4.5f, x + 14, 5.8f, 0.5f, groundMaterial);
-                // The pole's pivot is its base (PolePlatform reads TransformPoint(localPosition)).
-                var pole = Trigger<PolePlatform>("Pole", Obj("PoleBase", t, new Vector3(x + 14.6f, 0, 0)).transform, Vector3.zero, new Vector3(0.5f, 6, 1));
+                // The pole's pivot is its base.
+                var pole = Trigger<PolePlatform>("Pole", t, new Vector3(x + 14.6f, 0, 0), new Vector3(0.5f, 6, 1));
                 pole.GetComponent<BoxCollider>().center = new Vector3(0, 3, 0);
                 pole.poleType = PolePlatform.PoleType.Fire;
                 pole.downGravity = 6;

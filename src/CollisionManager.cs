@@ -194,7 +194,8 @@ public class CollisionManager : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        // This is gated on being alive rather than on isGamePlaying, unlike the other handlers.
+        // This and its exit are gated on being alive rather than on isGamePlaying, unlike the other
+        // handlers, so an exit after the game has stopped still undoes the entry's multiplier.
         if (!control.IsPlayerAlive()) return;
         flipPlatform = collision.gameObject.GetComponent<FlipPlatform>();
         if (flipPlatform)
@@ -205,14 +206,13 @@ public class CollisionManager : MonoBehaviour
 
     private void OnCollisionExit(Collision collision)
     {
-        if (!control.isGamePlaying)
+        if (!control.IsPlayerAlive())
             return;
         flipPlatform = collision.gameObject.GetComponent<FlipPlatform>();
         if (flipPlatform)
         {
             // The inverse undoes the multiplier applied on entry; for example, 2 on entry and 0.5
-            // on exit give a net of 1. If exit is skipped after the game stops, the multiplier
-            // stays in effect.
+            // on exit give a net of 1.
             control.UpdateSpeedMultiplier(1 / flipPlatform.GetSpeedMultipler());
         }
     }

@@ -65,7 +65,7 @@ public class PolePlatform : PlatformBase
     }   
     private Vector3 GetStartPosition()
     {
-        return transform.TransformPoint(transform.localPosition);
+        return transform.position;
     }
     private Vector3 GetFinishPosition()
     {

@@ -34,8 +34,9 @@ public class RankItem : MonoBehaviour
     {
         if (_isEliminated || discardUpdate)
             return;
-        // Skips redundant updates when the same player still holds this row.
-        if (lastPlayerID == player.playerID)
+        // Skips redundant updates when the same player still holds this row and its last-player
+        // mark is unchanged.
+        if (lastPlayerID == player.playerID && lastPlayerImage.activeSelf == isLastPlayer)
             return;
 
         lastPlayerID = player.playerID;

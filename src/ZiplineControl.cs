@@ -13,6 +13,11 @@ public class ZiplineControl : PlatformBase
         GameManager.GameFinishedEvent += OnGameFinished;
     }
 
+    private void OnDestroy()
+    {
+        GameManager.GameFinishedEvent -= OnGameFinished;
+    }
+
     private void OnGameFinished(GameManager.GameMode obj, int arg2)
     {
         StopAllCoroutines();

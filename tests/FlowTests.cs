@@ -67,6 +67,8 @@ public class FlowTests
         Assert.Empty(s.Ais[2].GetComponentsInChildren<CharacterBase>());
         Assert.True(s.Ranking.rankItems[3].eliminatedRed.activeSelf);
         Assert.False(s.Ranking.rankItems[2].eliminatedRed.activeSelf);
+        EngineLoop.Run(0.5f);
+        Assert.True(s.Ranking.rankItems[2].lastPlayerImage.activeSelf);
         Assert.True(s.Player.isGamePlaying);
 
         foreach (var ai in s.Ais.Take(2)) TestGame.FinishLap(ai);

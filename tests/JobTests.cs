@@ -79,6 +79,9 @@ public class JobTests
         TestGame.Click("Dance_Wave");
         Assert.Equal("Item in Use", Use("Dance_Wave"));
         Assert.False(s.Store.buyButton.gameObject.activeSelf);
+        foreach (var item in s.Store.typeDatas[2].Items) item.characterPrefabId = 2 - item.itemId;
+        TestGame.Click("TshirtTab"); // the tab's preview shows the equipped item's character prefab
+        Assert.Equal(new[] { 2 }, s.StoreModel.characters.Where(c => c.gameObject.activeSelf).Select(c => c.id));
         TestGame.Click("CloseStoreButton");
         Assert.True(s.Camera.enabled && TestGame.Shows("button PlayButton (pressable)"));
         Assert.False(s.StoreModel.gameObject.activeSelf);

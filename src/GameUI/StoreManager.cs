@@ -175,7 +175,7 @@ namespace GameUI
         {
             // The preview is reset to the equipped character and shirt, with no animation, so an
             // unowned item previewed on another tab doesn't linger.
-            storeModel.SetActiveCharacter(ItemIdInUse(StoreItemType.Character));
+            storeModel.SetActiveCharacter(CharacterInUse());
             var texture = GetItemWithData(StoreItemType.Tshirt, ItemIdInUse(StoreItemType.Tshirt)).tshirtTexture;
             storeModel.SetCharacterTexture(texture);
             storeModel.StopAnimation();
