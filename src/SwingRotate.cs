@@ -91,7 +91,7 @@ public class SwingRotate : MonoBehaviour
         float startAngle = GetZEuler(transform.eulerAngles);
         float finishAngle = finishEular.z > 0 ? finishEular.z : startEular.z;
 
-        return (startAngle) / finishAngle*1;
+        return startAngle / finishAngle;
     }
 
     private float SwingSpeed(Vector3 euler)

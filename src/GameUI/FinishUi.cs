@@ -85,8 +85,7 @@ namespace GameUI
 
         private void UpdateProcessButton()
         {
-            var trianglePartRect = triangle;
-            trianglePartRect.gameObject.SetActive(true);
+            triangle.gameObject.SetActive(true);
             // Reset to Exit each time, because the SeasonCompleted branch below replaces it with
             // CompleteSeason, and an earlier call may have left that in place.
             returnToMainMenuButton.onClick.RemoveAllListeners();
@@ -125,9 +124,9 @@ namespace GameUI
 
             // Only x changes, so the triangle lines up with the end of the last filled bar
             // segment.
-            var trianglePos = trianglePartRect.position;
+            var trianglePos = triangle.position;
             trianglePos.x = progressBarScript.GetCurrentBarPosition().x;
-            trianglePartRect.position = trianglePos;
+            triangle.position = trianglePos;
         }
     }
 }

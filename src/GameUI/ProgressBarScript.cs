@@ -102,8 +102,8 @@ namespace GameUI
             
             for (var i = 0; i < _completedLevelCount; i++)
             {
-                var rectTransform = CreateNewBarPart(true);
-                rectTransform.fillAmount = 1;
+                var barPart = CreateNewBarPart(true);
+                barPart.fillAmount = 1;
             }
         }
 
@@ -138,8 +138,8 @@ namespace GameUI
 
             for (var i = 0; i < completedLevelCount; i++)
             {
-                var rectTransform = CreateNewBarPart(true);
-                rectTransform.fillAmount = 1;
+                var barPart = CreateNewBarPart(true);
+                barPart.fillAmount = 1;
             }
         }
 

@@ -226,7 +226,7 @@ namespace GameUI
                 // The start width is captured per step. For i = 1 with 4 players and a width of
                 // 400, the bar tweens from 100 to 200.
                 var currentSize = loadingBar.rectTransform.sizeDelta;
-                var destSize = (float)(i + 1) / (float)GameManager.Instance.GetActivePlayerCount() * _loadingBarFullLength;
+                var destSize = (float)(i + 1) / GameManager.Instance.GetActivePlayerCount() * _loadingBarFullLength;
                 BasicCoroutineHandler.Instance.UpdateForSeconds(randomWait, (f) =>
                 {
                     var val = Mathf.Lerp(currentSize.x, destSize, f / randomWait);

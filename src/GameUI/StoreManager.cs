@@ -293,7 +293,7 @@ namespace GameUI
         }
         #endregion
         
-        #region REGION-1
+        #region ITEMS
 
         public StoreItemScript GetItemWithData(StoreItemType itemType, int itemId)
         {
