@@ -93,7 +93,7 @@ public class Commands
     /// <summary>The viewer's click on the ad network's view of the rewarded ad that shows.</summary>
     private static string ClickAd()
     {
-        var ad = (RewardedAd)Ser.Get(AdManager.instance, "_rewardedAd");
+        var ad = (RewardedAd)SerializedFields.Get(AdManager.instance, "_rewardedAd");
         if (!ad.IsShowing)
         {
             return "no ad shows";
@@ -150,12 +150,12 @@ public class Commands
         {
             background = "one colour " + Hex((newTheme ? theme.newBgMaterialOneColor : theme.bgMaterialOneColor).GetColor("_GradientTopColor"));
         }
-        var level = (Level)Ser.Get(scene.GameManager, "currentLevel");
+        var level = (Level)SerializedFields.Get(scene.GameManager, "currentLevel");
         var props = level != null && level.props.activeInHierarchy ? "on" : "off";
         var shadows = scene.Light.shadows == LightShadows.None ? "none" : "soft";
         var arrow = level?.GetComponentInChildren<SpriteRenderer>()?.sprite;
         var arrows = theme.greenArrows.Contains(arrow) ? "green" : theme.blueArrows.Contains(arrow) ? "blue" : theme.redArrows.Contains(arrow) ? "red" : "none";
-        return $"view: ground {ground}; background {background}; props {props}; shadows {shadows}; camera z {F(scene.Camera.transform.position.z)}; arrows {arrows}\n";
+        return $"view: ground {ground}; background {background}; props {props}; shadows {shadows}; camera z {OneDecimal(scene.Camera.transform.position.z)}; arrows {arrows}\n";
     }
 
     /// <summary>
@@ -170,7 +170,7 @@ public class Commands
         }
         var model = scene.StoreModel;
         var shown = model.characters.FirstOrDefault(c => c.gameObject.activeSelf);
-        var anim = ((CharacterBase)Ser.Get(model, "activeCharacter")).GetAnim();
+        var anim = ((CharacterBase)SerializedFields.Get(model, "activeCharacter")).GetAnim();
         return $"store model: character {(shown != null ? shown.name : "none")} shirt {Name(model.material.mainTexture)} "
             + $"animation {anim.CurrentState} DanceType {anim.GetFloat("DanceType")}\n";
     }
@@ -186,7 +186,7 @@ public class Commands
         }
         var names = scene.LobbyPlatform.GetComponentsInChildren<GameUI.SearchingPlayer>().Select(slot => slot.playerName.text);
         var bar = scene.Ui.searchUi.loadingBar.rectTransform.sizeDelta.x;
-        return $"lobby: {string.Join(", ", names.Select(n => n.Length > 0 ? n : "..."))}; loading bar {F(bar)}\n";
+        return $"lobby: {string.Join(", ", names.Select(n => n.Length > 0 ? n : "..."))}; loading bar {OneDecimal(bar)}\n";
     }
 
     /// <summary>
@@ -199,9 +199,9 @@ public class Commands
         foreach (var racer in scene.Players.Where(p => p.PlayerIsActive()))
         {
             var p = racer.transform.position;
-            var character = (CharacterBase)Ser.Get(racer, "activeCharacter");
-            var shirt = ((Material)Ser.Get(racer, "playerMaterial")).mainTexture;
-            text.Append($"racer {racer.GetPlayerName()}: pos ({F(p.x)}, {F(p.y)}) state {racer.GetState()} lap {racer.GetLapCount()} rank {racer.GetPlayerRank()}"
+            var character = (CharacterBase)SerializedFields.Get(racer, "activeCharacter");
+            var shirt = ((Material)SerializedFields.Get(racer, "playerMaterial")).mainTexture;
+            text.Append($"racer {racer.GetPlayerName()}: pos ({OneDecimal(p.x)}, {OneDecimal(p.y)}) state {racer.GetState()} lap {racer.GetLapCount()} rank {racer.GetPlayerRank()}"
                 + $" character {character.name} shirt {Name(shirt)}");
             // The active character carries the marks; a racer whose character is hidden is eliminated.
             if (!character.gameObject.activeSelf)
@@ -210,15 +210,15 @@ public class Commands
                 continue;
             }
             var marks = new List<string>();
-            if (((GameObject)Ser.Get(character, "crown")).activeSelf)
+            if (((GameObject)SerializedFields.Get(character, "crown")).activeSelf)
             {
                 marks.Add("crown");
             }
-            if (((GameObject)Ser.Get(character, "skull")).activeSelf)
+            if (((GameObject)SerializedFields.Get(character, "skull")).activeSelf)
             {
                 marks.Add("skull");
             }
-            var rank = (TextMeshPro)Ser.Get(character, "rankField");
+            var rank = (TextMeshPro)SerializedFields.Get(character, "rankField");
             if (rank.gameObject.activeSelf)
             {
                 marks.Add("rank label " + rank.text);
@@ -238,7 +238,7 @@ public class Commands
         return "#" + ColorUtility.ToHtmlStringRGB(colour);
     }
 
-    private static string F(float value)
+    private static string OneDecimal(float value)
     {
         // Rounded first, so a value just under zero does not print as -0.0.
         return (MathF.Round(value * 10) / 10 + 0f).ToString("0.0", CultureInfo.InvariantCulture);

@@ -59,8 +59,8 @@ public static class SceneBuilder
         string[] shirtNames = { "White", "Red", "Blue", "Green", "Yellow", "Orange", "Purple" };
         Color[] shirtColors =
         {
-            Color.white, C(0.9f, 0.2f, 0.2f), C(0.2f, 0.4f, 0.9f), C(0.2f, 0.8f, 0.3f),
-            C(0.95f, 0.85f, 0.2f), C(1f, 0.55f, 0.1f), C(0.6f, 0.3f, 0.8f)
+            Color.white, new Color(0.9f, 0.2f, 0.2f), new Color(0.2f, 0.4f, 0.9f), new Color(0.2f, 0.8f, 0.3f),
+            new Color(0.95f, 0.85f, 0.2f), new Color(1f, 0.55f, 0.1f), new Color(0.6f, 0.3f, 0.8f)
         };
         var pairs = new List<MatColorPair>();
         for (var i = 0; i < shirtNames.Length; i++)
@@ -71,7 +71,7 @@ public static class SceneBuilder
         var aiSkin = Obj("AiSkinManager").AddComponent<AiSkinManager>();
         aiSkin.materialColorPair = ScriptableObject.CreateInstance<MaterialColorPair>();
         aiSkin.materialColorPair.colors = pairs;
-        Ser.Set(aiSkin, "characterCount", CharacterNames.Length);
+        SerializedFields.Set(aiSkin, "characterCount", CharacterNames.Length);
 
         s.Theme = BuildTheme();
 
@@ -103,12 +103,12 @@ public static class SceneBuilder
         }
         s.Player = s.Players[0];
         var simulationPlayer = Runner("SimulationPlayer", 5, false, new Vector3(0, -100, 0), s.Shirts[0]);
-        Ser.Set(Obj("PhysicsSimulation").AddComponent<PhysicsSimulation>(), "simulationPlayer", simulationPlayer);
+        SerializedFields.Set(Obj("PhysicsSimulation").AddComponent<PhysicsSimulation>(), "simulationPlayer", simulationPlayer);
 
         var cameraGo = Obj("Main Camera", null, new Vector3(0, 2, -20));
         cameraGo.tag = "MainCamera";
         s.Camera = cameraGo.AddComponent<Camera>();
-        Ser.Set(cameraGo.AddComponent<CameraFollower>(), ("target", s.Player), ("offset", new Vector3(0, 2, 0)), ("zDistance", 20f));
+        SerializedFields.Set(cameraGo.AddComponent<CameraFollower>(), ("target", s.Player), ("offset", new Vector3(0, 2, 0)), ("zDistance", 20f));
 
         // The store's preview model, seen by the store camera.
         var modelMaterial = new Material { name = "StoreModelMaterial" };
@@ -129,7 +129,7 @@ public static class SceneBuilder
 
         // GameManager last: every other object is awake before it.
         s.GameManager = Obj("GameManager").AddComponent<GameManager>();
-        Ser.Set(s.GameManager,
+        SerializedFields.Set(s.GameManager,
             ("levelPrefabs", levelPrefabs),
             ("levelPlayerInfos", new List<LevelPlayerInfo> { new LevelPlayerInfo(0, 4, 3), new LevelPlayerInfo(1, 4, 3) }),
             ("seasonWinCounts", new List<int> { 3, 4, 5 }),
@@ -153,16 +153,16 @@ public static class SceneBuilder
         theme.themes = new List<LevelTheme>
         {
             new LevelTheme { sideTexture = Tex("Side_Grass"), groundTexture = Tex("Ground_Grass"), bgTexture = Tex("Bg_Clouds"),
-                onlyOneColor = C(0.5f, 0.8f, 1f), gradientTopColor = C(0.3f, 0.6f, 1f), gradientBottomColor = C(0.8f, 0.9f, 1f) },
+                onlyOneColor = new Color(0.5f, 0.8f, 1f), gradientTopColor = new Color(0.3f, 0.6f, 1f), gradientBottomColor = new Color(0.8f, 0.9f, 1f) },
             new LevelTheme { sideTexture = Tex("Side_Sand"), groundTexture = Tex("Ground_Sand"), bgTexture = Tex("Bg_Dunes"),
-                onlyOneColor = C(1f, 0.8f, 0.5f), gradientTopColor = C(1f, 0.6f, 0.3f), gradientBottomColor = C(1f, 0.9f, 0.7f) }
+                onlyOneColor = new Color(1f, 0.8f, 0.5f), gradientTopColor = new Color(1f, 0.6f, 0.3f), gradientBottomColor = new Color(1f, 0.9f, 0.7f) }
         };
         theme.newThemes = new List<LevelNewTheme>
         {
-            new LevelNewTheme { groundColor = C(0.3f, 0.7f, 0.3f), sideLineColor = C(0.2f, 0.5f, 0.2f), capsuleColor = C(0.9f, 0.9f, 0.9f),
-                bgTexture = Tex("NewBg_Hills"), onlyOneColor = C(0.6f, 0.85f, 1f), gradientTopColor = C(0.4f, 0.7f, 1f), gradientBottomColor = C(0.9f, 0.95f, 1f) },
-            new LevelNewTheme { groundColor = C(0.6f, 0.4f, 0.8f), sideLineColor = C(0.4f, 0.2f, 0.6f), capsuleColor = C(1f, 0.8f, 0.3f),
-                bgTexture = Tex("NewBg_Night"), onlyOneColor = C(0.2f, 0.2f, 0.4f), gradientTopColor = C(0.1f, 0.1f, 0.3f), gradientBottomColor = C(0.4f, 0.3f, 0.6f) }
+            new LevelNewTheme { groundColor = new Color(0.3f, 0.7f, 0.3f), sideLineColor = new Color(0.2f, 0.5f, 0.2f), capsuleColor = new Color(0.9f, 0.9f, 0.9f),
+                bgTexture = Tex("NewBg_Hills"), onlyOneColor = new Color(0.6f, 0.85f, 1f), gradientTopColor = new Color(0.4f, 0.7f, 1f), gradientBottomColor = new Color(0.9f, 0.95f, 1f) },
+            new LevelNewTheme { groundColor = new Color(0.6f, 0.4f, 0.8f), sideLineColor = new Color(0.4f, 0.2f, 0.6f), capsuleColor = new Color(1f, 0.8f, 0.3f),
+                bgTexture = Tex("NewBg_Night"), onlyOneColor = new Color(0.2f, 0.2f, 0.4f), gradientTopColor = new Color(0.1f, 0.1f, 0.3f), gradientBottomColor = new Color(0.4f, 0.3f, 0.6f) }
         };
         theme.sideMaterial = Mat("SideMaterial");
         theme.groundMaterial = Mat("GroundMaterial");
@@ -225,7 +225,7 @@ public static class SceneBuilder
 
         controller.playerID = id;
         controller.groundLayerMask = 1 << GroundLayer;
-        Ser.Set(controller,
+        SerializedFields.Set(controller,
             ("characters", characters), ("playerMaterial", material), ("dieFx", dieFx.AddComponent<ParticleSystem>()),
             ("nameField", nameField), ("playerName", name),
             ("moveSpeed", 9.5f), ("gravity", 30f), ("climbGravity", 5f), ("jumpPower", 12f),
@@ -244,7 +244,7 @@ public static class SceneBuilder
         var rankHolder = Obj("RankHolder", go.transform, new Vector3(0, 2.6f, 0));
         var rank = Obj("Rank", rankHolder.transform, Vector3.zero).AddComponent<TextMeshPro>();
         rank.gameObject.SetActive(false);
-        Ser.Set(character,
+        SerializedFields.Set(character,
             ("stepFx", Hidden(Obj("StepFx", go.transform, Vector3.zero))),
             ("slideFx", Hidden(Obj("SlideFx", go.transform, Vector3.zero))),
             ("crown", Obj("Crown", go.transform, new Vector3(0, 2.6f, 0))),
@@ -263,12 +263,12 @@ public static class SceneBuilder
             var slot = Obj("LobbySlot" + (i + 1), s.LobbyPlatform.transform, new Vector3(0, 0, i * 2.5f)).AddComponent<SearchingPlayer>();
             slot.playerName = Obj("Name", slot.transform, new Vector3(0, 3, 0)).AddComponent<TextMeshPro>();
             slot.playerMotor = s.Players[i];
-            var material = (Material)Ser.Get(s.Players[i], "playerMaterial");
+            var material = (Material)SerializedFields.Get(s.Players[i], "playerMaterial");
             for (var j = 0; j < CharacterNames.Length; j++)
             {
                 slot.characters.Add(Character(slot.transform, j, material));
             }
-            slot.playerNameColor = C(1f, 0.85f, 0.2f);
+            slot.playerNameColor = new Color(1f, 0.85f, 0.2f);
             slot.opponentNameColor = Color.white;
             slots.Add(slot);
         }
@@ -355,10 +355,10 @@ public static class SceneBuilder
             row.playerNameText = Label("NameText", row.transform, "");
             row.crownImage = Ui<Image>("Crown", row.transform);
             row.crownImage.sprite = Spr("Crown");
-            row.firstPlayerBgColor = C(1f, 0.8f, 0.2f);
+            row.firstPlayerBgColor = new Color(1f, 0.8f, 0.2f);
             row.defaultBgColor = Color.white;
             row.firstPlayerNameColor = Color.black;
-            row.defaultNameColor = C(0.3f, 0.3f, 0.3f);
+            row.defaultNameColor = new Color(0.3f, 0.3f, 0.3f);
             finish.leaderBoardPanel.leaderBoardItems.Add(row);
         }
         finish.returnToMainMenuButton = Btn("MainMenuButton", finish.transform, "Main Menu");
@@ -372,7 +372,7 @@ public static class SceneBuilder
         Label("BonusLoadingText", bonusLoading.transform, "Bonus Level");
         bonusLoading.gameObject.SetActive(false);
         var bonusFinish = Ui<BonusFinishUi>("BonusFinish", canvas);
-        Ser.Set(bonusFinish,
+        SerializedFields.Set(bonusFinish,
             ("coinText", Label("BonusCoinText", bonusFinish.transform, "0")),
             ("menuButton", Btn("BonusMenuButton", bonusFinish.transform, "Main Menu")));
         bonusFinish.gameObject.SetActive(false);
@@ -429,7 +429,7 @@ public static class SceneBuilder
         var store = storePanel.AddComponent<StoreManager>();
         store.storeModel = s.StoreModel;
         store.selectedTabColor = Color.white;
-        store.unselectedTabColor = C(0.7f, 0.7f, 0.7f);
+        store.unselectedTabColor = new Color(0.7f, 0.7f, 0.7f);
         store.selectedTabSize = new Vector2(300, 120);
         store.unselectedTabSize = new Vector2(280, 100);
         store.typeDatas = new List<ItemTypeData>();
@@ -516,7 +516,7 @@ public static class SceneBuilder
         var arrowManager = Obj("Arrows", t, Vector3.zero).AddComponent<DirectionArrowManager>();
         arrowManager.arrows = new List<DirectionArrow>();
 
-        void G(float x, float length) => GroundBox("Ground", t, x, x + length, 0, 1, groundMaterial);
+        void Ground(float x, float length) => GroundBox("Ground", t, x, x + length, 0, 1, groundMaterial);
         T Zone<T>(string n, float x, float y, float w, float h) where T : Component => Trigger<T>(n, t, new Vector3(x, y, 0), new Vector3(w, h, 1));
         void Arrow(ArrowDirection direction, float x, float y)
         {
@@ -544,7 +544,7 @@ public static class SceneBuilder
         {
             ["Trampoline"] = x =>
             {
-                G(x, 16);
+                Ground(x, 16);
                 var trampoline = Trigger<Trampoline>("Trampoline", Obj("TrampolineBase", t, new Vector3(x + 3, 0, 0)).transform,
                     new Vector3(0, 0.25f, 0), new Vector3(2, 0.5f, 1));
                 trampoline.jumpPower = 15;
@@ -554,41 +554,41 @@ public static class SceneBuilder
             },
             ["ForceArea"] = x =>
             {
-                G(x, 14);
+                Ground(x, 14);
                 Zone<TriggerInfo>("OptionalZone", x + 1, 1.5f, 1, 3).isOptional = true;
-                Ser.Set(Zone<ForceArea>("ForceArea", x + 8, 1.5f, 10, 3), ("speedMultiplier", 1.3f), ("jumpMultiplier", 1.2f));
+                SerializedFields.Set(Zone<ForceArea>("ForceArea", x + 8, 1.5f, 10, 3), ("speedMultiplier", 1.3f), ("jumpMultiplier", 1.2f));
                 return 14;
             },
             ["Flip"] = x =>
             {
-                G(x, 2);
+                Ground(x, 2);
                 Zone<TriggerInfo>("DoubleJumpZone", x + 1, 1.5f, 1, 3).isDoubleJump = true;
-                Ser.Set(GroundBox("FlipPlatform", t, x + 2, x + 12, 0, 1, groundMaterial).AddComponent<FlipPlatform>(), "speedMultiplier", 1.2f);
-                G(x + 12, 2);
+                SerializedFields.Set(GroundBox("FlipPlatform", t, x + 2, x + 12, 0, 1, groundMaterial).AddComponent<FlipPlatform>(), "speedMultiplier", 1.2f);
+                Ground(x + 12, 2);
                 return 14;
             },
             ["Slide"] = x =>
             {
-                G(x, 1);
+                Ground(x, 1);
                 var slide = GroundBox("SlidePlatform", t, x + 1, x + 13, 0, 1, groundMaterial).AddComponent<SlidePlatform>();
                 slide.slideSpeedPower = 4.75f; // extra speed: half of a runner's 9.5
                 slide.exitDirection = Vector3.right;
                 // The ground box's centre is 0.5 under its top: these mark both ends on the surface.
                 slide.distanceStartTransform = Obj("SlideStart", slide.transform, new Vector3(-6, 0.5f, 0)).transform;
                 slide.distanceFinishTransform = Obj("SlideFinish", slide.transform, new Vector3(6, 0.5f, 0)).transform;
-                G(x + 13, 1);
+                Ground(x + 13, 1);
                 return 14;
             },
             ["BreakForce"] = x =>
             {
-                G(x, 12);
+                Ground(x, 12);
                 Zone<TriggerInfo>("JumpZone", x + 2, 1.5f, 1, 3);
-                Ser.Set(Zone<BreakForce>("BreakForce", x + 7, 1.5f, 1, 3), "breakDirection", new Vector3(-3, 2, 0));
+                SerializedFields.Set(Zone<BreakForce>("BreakForce", x + 7, 1.5f, 1, 3), "breakDirection", new Vector3(-3, 2, 0));
                 return 12;
             },
             ["Zipline"] = x =>
             {
-                G(x, 22);
+                Ground(x, 22);
                 // The trigger lies under the line (4.5 down to 2.5), so a runner on the ground hangs on.
                 var zipline = Zone<Zipline>("Zipline", x + 9.5f, 1.15f, 13, 2.3f);
                 zipline.startPosition = Obj("ZiplineStart", t, new Vector3(x + 2, 4.5f, 0));
@@ -599,7 +599,7 @@ public static class SceneBuilder
             },
             ["Ladder"] = x =>
             {
-                G(x, 22);
+                Ground(x, 22);
                 // Ladder from the ground 6 up and 2 right; its exit sits so that it is met with the
                 // feet at 5.9, just above the upper platform (top 5.8); the pole at the platform's
                 // end leads back down.
@@ -616,14 +616,14 @@ public static class SceneBuilder
                 pole.poleType = PolePlatform.PoleType.Fire;
                 pole.downGravity = 6;
                 pole.exitDirection = Vector3.right;
-                Ser.Set(pole, "exitForce", new Vector3(6, 4, 0));
+                SerializedFields.Set(pole, "exitForce", new Vector3(6, 4, 0));
                 Arrow(ArrowDirection.Up, x + 1, 4);
                 Arrow(ArrowDirection.Down, x + 16, 4);
                 return 22;
             },
             ["Rope"] = x =>
             {
-                G(x, 14);
+                Ground(x, 14);
                 // RopeSpawn hangs the chain from just under rope_platform down towards RopeFinish.
                 var spawn = Obj("RopeSpawn", t, new Vector3(x + 4, 0, 0)).AddComponent<RopeSpawn>();
                 Obj("rope_platform", spawn.transform, new Vector3(0, 8, 0));
@@ -631,14 +631,14 @@ public static class SceneBuilder
                 rope.gameObject.AddComponent<MeshRenderer>();
                 rope.ropeMultiplier = 1;
                 rope.exitDirection = Vector3.right;
-                Ser.Set(rope, "exitForce", new Vector3(8, 6, 0));
-                Ser.Set(spawn, ("ropeFinishPosition", Obj("RopeFinish", spawn.transform, new Vector3(0, 1, 0)).transform), ("ropePrefab", ropePrefab));
+                SerializedFields.Set(rope, "exitForce", new Vector3(8, 6, 0));
+                SerializedFields.Set(spawn, ("ropeFinishPosition", Obj("RopeFinish", spawn.transform, new Vector3(0, 1, 0)).transform), ("ropePrefab", ropePrefab));
                 Zone<RopeExit>("RopeExit", x + 6f, 4, 2, 8);
                 return 14;
             },
             ["Swing"] = x =>
             {
-                G(x, 16);
+                Ground(x, 16);
                 var zone = Zone<TriggerInfo>("SwingZone", x + 2, 1.5f, 1, 3);
                 zone.isSwing = true;
                 zone.swingCooldownTime = 0.6f;
@@ -661,15 +661,15 @@ public static class SceneBuilder
                 // A hanging wall (2.5 to 8 up): a runner on the ground passes under it, one that
                 // jumps into it climbs and can wall-jump back left, where the direction check
                 // turns it right again.
-                G(x, 14);
-                Ser.Set(Zone<DirectionCheck>("DirectionCheck", x + 2, 2, 1, 4), "moveDirection", Vector3.right);
+                Ground(x, 14);
+                SerializedFields.Set(Zone<DirectionCheck>("DirectionCheck", x + 2, 2, 1, 4), "moveDirection", Vector3.right);
                 GroundBox("Wall", t, x + 9, x + 10, 8, 5.5f, groundMaterial);
                 return 14;
             },
             ["Teleport"] = x =>
             {
-                G(x, 14);
-                Ser.Set(Zone<Teleport>("Teleport", x + 3, 1.5f, 1, 3),
+                Ground(x, 14);
+                SerializedFields.Set(Zone<Teleport>("Teleport", x + 3, 1.5f, 1, 3),
                     ("teleportPosition", Obj("TeleportTarget", t, new Vector3(x + 10, 0, 0)).transform), ("exitDirection", Vector3.right));
                 return 14;
             }
@@ -684,16 +684,16 @@ public static class SceneBuilder
             end += sections[section](end);
             if (gap > 0)
             {
-                G(end, gap);
+                Ground(end, gap);
                 end += gap;
             }
         }
 
         // The lap finish: a tall trigger that sends the runner back to the start.
-        G(end, 14);
+        Ground(end, 14);
         var finish = Zone<LevelFinish>("LevelFinish", end + 2, 5, 1, 30);
         finish.finishDirection = Vector3.right;
-        Ser.Set(finish, ("isTeleportFinish", true), ("teleportPosition", start.transform), ("teleportDirection", Vector3.right));
+        SerializedFields.Set(finish, ("isTeleportFinish", true), ("teleportPosition", start.transform), ("teleportDirection", Vector3.right));
         level.finishPosition = Obj("FinishPosition", t, new Vector3(end + 2, 0, 0)).transform;
         Arrow(ArrowDirection.Right, end, 4);
 
@@ -800,11 +800,6 @@ public static class SceneBuilder
     private static void Size(Component c, float width, float height)
     {
         c.GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
-    }
-
-    private static Color C(float r, float g, float b)
-    {
-        return new Color(r, g, b);
     }
 
     private static Texture2D Tex(string name)

@@ -5,7 +5,7 @@ using System.Reflection;
 /// Fills fields by name, public or private, searching base classes, the way a scene file fills a
 /// script's serialized fields. A missing field throws, so a misspelt name shows at once.
 /// </summary>
-public static class Ser
+public static class SerializedFields
 {
     private const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 

@@ -9,9 +9,9 @@ using Xunit;
 public class JobTests
 {
     private static CharacterBase Active(Controller runner) =>
-        ((List<CharacterBase>)Ser.Get(runner, "characters")).Single(c => c.gameObject.activeSelf);
+        ((List<CharacterBase>)SerializedFields.Get(runner, "characters")).Single(c => c.gameObject.activeSelf);
 
-    private static GameObject Crown(Controller runner) => (GameObject)Ser.Get(Active(runner), "crown");
+    private static GameObject Crown(Controller runner) => (GameObject)SerializedFields.Get(Active(runner), "crown");
 
     private static string Use(string item) => Object.FindObjectsOfType<StoreItemScript>().Single(i => i.name == item).useText.text;
 
@@ -44,7 +44,7 @@ public class JobTests
         Assert.Null(UiDriver.Type("NicknameInput", "Ann"));
         TestGame.Play();
         Assert.Equal("Ann", s.LobbyPlatform.GetComponentsInChildren<SearchingPlayer>(true)[0].playerName.text);
-        Assert.Equal("Ann", ((TextMeshPro)Ser.Get(s.Player, "nameField")).text);
+        Assert.Equal("Ann", ((TextMeshPro)SerializedFields.Get(s.Player, "nameField")).text);
         Assert.Empty(EngineLoop.Errors);
         TestGame.Start(prefs);
         Assert.True(TestGame.Shows("input NicknameInput: \"Ann\""));
@@ -102,7 +102,7 @@ public class JobTests
         Assert.Equal(50, GameManager.Instance.GoldCount);
         TestGame.Click("CloseStoreButton");
         TestGame.Play();
-        Assert.Same(s.Shirts[1], ((Material)Ser.Get(s.Player, "playerMaterial")).mainTexture);
+        Assert.Same(s.Shirts[1], ((Material)SerializedFields.Get(s.Player, "playerMaterial")).mainTexture);
         Assert.Equal(1, Active(s.Player).id);
         Win(s.Player);
         Assert.Equal(2f, Active(s.Player).GetAnim().GetFloat("DanceType"));
@@ -123,7 +123,7 @@ public class JobTests
         EngineLoop.Run(2.8f);
         Assert.Equal(0, GameManager.Instance.GoldCount);
         Assert.Empty(Adjust.TrackedTokens);
-        ((RewardedAd)Ser.Get(AdManager.instance, "_rewardedAd")).Click(); // the viewer clicks the ad
+        ((RewardedAd)SerializedFields.Get(AdManager.instance, "_rewardedAd")).Click(); // the viewer clicks the ad
         Assert.Equal(new[] { "REWARDED_CLICK_EVENT_TOKEN" }, Adjust.TrackedTokens);
         EngineLoop.Run(5f);
         Assert.Equal(75, GameManager.Instance.GoldCount);

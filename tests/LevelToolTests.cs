@@ -42,8 +42,8 @@ public class LevelToolTests
         var line = Printed(commands, "menu Pole CalculateJumpPath");
         var m = Regex.Match(line, @"Jump path Pole Pole: (\d+) points, start \((.+?)\), highest \((.+?)\), end \((.+?)\)");
         Assert.True(m.Success, line);
-        Vector3 V(int g) { var c = m.Groups[g].Value.Split(", ").Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(c[0], c[1], c[2]); }
-        Vector3 start = V(2), highest = V(3), end = V(4);
+        Vector3 Point(int group) { var c = m.Groups[group].Value.Split(", ").Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(c[0], c[1], c[2]); }
+        Vector3 start = Point(2), highest = Point(3), end = Point(4);
         // Half way up the 6 high pole, then the exit force (6, 4) alone: 6 across a second, up 4²/(2·30).
         Assert.True((start - pole.transform.position - Vector3.up * 3).magnitude < 0.01f);
         var time = (int.Parse(m.Groups[1].Value) - 1) * Time.fixedDeltaTime;
